@@ -1,0 +1,337 @@
+using IxroNix.Communication.Modbus;
+using System.IO.Ports;
+using System.Runtime.CompilerServices;
+using System.Threading;
+
+namespace IxroNix.Communication.Meter
+{
+    public partial class UV_Meter
+    {
+        /// <summary>
+        /// This meter uses its own framed protocol, starting with 0xA5 0x5A, written raw to the
+        /// port instead of through Modbus calls.
+        /// </summary>
+        public ModbusRTU Master;
+        public int BaudRate = 9600;
+        public int DataBits = 8;
+        public StopBits StopBits = System.IO.Ports.StopBits.One;
+        public Parity Parity = System.IO.Ports.Parity.None;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SyncPortSettings()
+        {
+            lock (Master.Lock)
+            {
+                if (Master.BaudRate != BaudRate)
+                {
+                    Master.BaudRate = BaudRate;
+                }
+                if (Master.DataBits != DataBits)
+                {
+                    Master.DataBits = DataBits;
+                }
+                if (Master.StopBits != StopBits)
+                {
+                    Master.StopBits = StopBits;
+                }
+                if (Master.Parity != Parity)
+                {
+                    Master.Parity = Parity;
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UV_Meter(ModbusRTU Master, int BaudRate = 9600, int DataBits = 8, StopBits StopBits = System.IO.Ports.StopBits.One, Parity Parity = Parity.None)
+        {
+            this.Master = Master;
+            this.BaudRate = BaudRate;
+            this.DataBits = DataBits;
+            this.StopBits = StopBits;
+            this.Parity = Parity;
+        }
+
+        /// <param name="Addr">仪表地址 1字节</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public short UV_HandConnectedOpen(byte Addr)
+        {
+            // The settings are synced before the port lock is taken here, so another caller could
+            // change them between the sync and the send.
+            SyncPortSettings();
+            lock (Master.Lock)
+            {
+                if (Master.IsOpen)
+                {
+                    // Stale bytes are cleared so that the reply read below belongs only to this
+                    // request.
+                    Master.DiscardInBuffer();
+                    Master.DiscardOutBuffer();
+                    byte[] sendData = new byte[10];
+                    sendData[0] = 0xA5;
+                    sendData[1] = 0x5A;
+                    sendData[2] = Addr;
+                    // Byte 3 is the count of bytes that follow up to the CRC: 4 here, covering
+                    // bytes 4 to 7.
+                    sendData[3] = 0x04;
+                    sendData[4] = 0x01;
+                    sendData[5] = 0;
+                    sendData[6] = 0xCC;
+                    sendData[7] = 0;
+                    // The CRC covers the first 8 bytes and goes in bytes 8 and 9, with the out
+                    // parameters taking the high byte first and then the low byte.
+                    CRC16(sendData, 8, out sendData[9], out sendData[8]);
+                    Master.Write(sendData, 0, sendData.Length);
+                    // Waits up to about one second for the first reply byte, then 5 ms more so the
+                    // rest of the frame can arrive.
+                    for (int i = 0; i < 1000; i++)
+                    {
+                        if (Master.BytesToRead > 0)
+                        {
+                            Thread.Sleep(5);
+                            break;
+                        }
+                        else
+                        {
+                            Thread.Sleep(1);
+                        }
+                    }
+                }
+                if (Master.IsOpen)
+                {
+                    if (Master.BytesToRead > 0)
+                    {
+                        // Whatever has arrived is read in one go; a frame that has not fully
+                        // arrived shows up as too short and returns -3.
+                        byte[] array = new byte[Master.BytesToRead];
+                        Master.Read(array, 0, array.Length);
+                        if (array.Length > 9)
+                        {
+                            // Returns byte 7 of the reply as the status. The codes -1, -2 and -3
+                            // mean port closed, no reply and short reply.
+                            return array[7];
+                        }
+                        else
+                        {
+                            return -3;
+                        }
+                    }
+                    else
+                    {
+                        return -2;
+                    }
+                }
+                else
+                {
+                    return -1;
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public short UV_SetLevelModeVlave(byte Addr, byte ChNum, byte Valve)
+        {
+            SyncPortSettings();
+            lock (Master.Lock)
+            {
+                if (Master.IsOpen)
+                {
+                    Master.DiscardInBuffer();
+                    Master.DiscardOutBuffer();
+                    byte[] sendData = new byte[10];
+                    sendData[0] = 0xA5;
+                    sendData[1] = 0x5A;
+                    sendData[2] = Addr;
+                    sendData[3] = 0x04;
+                    // Command 0x82 sets the valve state of channel ChNum, with the valve value
+                    // placed in byte 6.
+                    sendData[4] = 0x82;
+                    sendData[5] = ChNum;
+                    sendData[6] = Valve;
+                    sendData[7] = 0;
+                    CRC16(sendData, 8, out sendData[9], out sendData[8]);
+                    Master.Write(sendData, 0, sendData.Length);
+                    for (int i = 0; i < 1000; i++)
+                    {
+                        if (Master.BytesToRead > 0)
+                        {
+                            Thread.Sleep(5);
+                            break;
+                        }
+                        else
+                        {
+                            Thread.Sleep(1);
+                        }
+                    }
+                }
+                if (Master.IsOpen)
+                {
+                    if (Master.BytesToRead > 0)
+                    {
+                        byte[] array = new byte[Master.BytesToRead];
+                        Master.Read(array, 0, array.Length);
+                        if (array.Length > 9)
+                        {
+                            return array[7];
+                        }
+                        else
+                        {
+                            return -3;
+                        }
+                    }
+                    else
+                    {
+                        return -2;
+                    }
+                }
+                else
+                {
+                    return -1;
+                }
+            }
+        }
+
+        /// <param name="Addr">设备地址 1字节</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public short UVCheck_Start(byte Addr)
+        {
+            SyncPortSettings();
+            lock (Master.Lock)
+            {
+                if (Master.IsOpen)
+                {
+                    Master.DiscardInBuffer();
+                    Master.DiscardOutBuffer();
+                    byte[] sendData = new byte[12];
+                    sendData[0] = 0xA5;
+                    sendData[1] = 0x5A;
+                    sendData[2] = Addr;
+                    // The frame here is 12 bytes long, so the length byte is 6, and the CRC moves
+                    // to bytes 10 and 11.
+                    sendData[3] = 0x06;
+                    sendData[4] = 0xC1;
+                    sendData[5] = 0;
+                    sendData[6] = 0;
+                    sendData[7] = 0;
+                    sendData[8] = 0;
+                    sendData[9] = 0;
+                    CRC16(sendData, 10, out sendData[11], out sendData[10]);
+                    Master.Write(sendData, 0, sendData.Length);
+                    for (int i = 0; i < 1000; i++)
+                    {
+                        if (Master.BytesToRead > 0)
+                        {
+                            Thread.Sleep(5);
+                            break;
+                        }
+                        else
+                        {
+                            Thread.Sleep(1);
+                        }
+                    }
+                }
+                if (Master.IsOpen)
+                {
+                    if (Master.BytesToRead > 0)
+                    {
+                        byte[] array = new byte[Master.BytesToRead];
+                        Master.Read(array, 0, array.Length);
+                        // A reply needs at least 12 bytes; byte 9 holds the status.
+                        if (array.Length > 11)
+                        {
+                            return array[9];
+                        }
+                        else
+                        {
+                            return -3;
+                        }
+                    }
+                    else
+                    {
+                        return -2;
+                    }
+                }
+                else
+                {
+                    return -1;
+                }
+            }
+        }
+
+        /// <param name="Addr">设备地址 1字节</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int UVCheck_Stop(byte Addr, ref int EnergyValue)
+        {
+            SyncPortSettings();
+            lock (Master.Lock)
+            {
+                if (Master.IsOpen)
+                {
+                    Master.DiscardInBuffer();
+                    Master.DiscardOutBuffer();
+                    byte[] sendData = new byte[12];
+                    sendData[0] = 0xA5;
+                    sendData[1] = 0x5A;
+                    sendData[2] = Addr;
+                    sendData[3] = 0x06;
+                    sendData[4] = 0xC2;
+                    sendData[5] = 0;
+                    sendData[6] = 0;
+                    sendData[7] = 0;
+                    sendData[8] = 0;
+                    sendData[9] = 0;
+                    CRC16(sendData, 10, out sendData[11], out sendData[10]);
+                    Master.Write(sendData, 0, sendData.Length);
+                    for (int i = 0; i < 1000; i++)
+                    {
+                        if (Master.BytesToRead > 0)
+                        {
+                            Thread.Sleep(5);
+                            break;
+                        }
+                        else
+                        {
+                            Thread.Sleep(1);
+                        }
+                    }
+                }
+                if (Master.IsOpen)
+                {
+                    if (Master.BytesToRead > 0)
+                    {
+                        byte[] array = new byte[Master.BytesToRead];
+                        Master.Read(array, 0, array.Length);
+                        if (array.Length > 11)
+                        {
+                            // Bytes 6, 7 and 8 are split into six nibbles, most significant first,
+                            // and recombined as base-16 digits. Bytes 0x12 0x34 0x56 give
+                            // 0x123456, which is 1193046.
+                            byte[] array2 = new byte[6];
+                            array2[5] = (byte)(array[6] / 16);
+                            array2[4] = (byte)(array[6] % 16);
+                            array2[3] = (byte)(array[7] / 16);
+                            array2[2] = (byte)(array[7] % 16);
+                            array2[1] = (byte)(array[8] / 16);
+                            array2[0] = (byte)(array[8] % 16);
+                            // EnergyValue is assigned only when a full reply arrives; on any
+                            // negative return the caller's value is left unchanged.
+                            EnergyValue = array2[5] * 1048576 + array2[4] * 65536 + array2[3] * 4096 + array2[2] * 256 + array2[1] * 16 + array2[0];
+                            return array[9];
+                        }
+                        else
+                        {
+                            return -3;
+                        }
+                    }
+                    else
+                    {
+                        return -2;
+                    }
+                }
+                else
+                {
+                    return -1;
+                }
+            }
+        }
+    }
+}

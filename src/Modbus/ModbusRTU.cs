@@ -1,0 +1,770 @@
+using IxroNix.Control.Main;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Windows.Forms;
+namespace IxroNix.Communication.Modbus;
+
+public partial class ModbusRTU : SerialPort
+{
+	/// <summary>
+	/// The sleep in SendDataMethod uses the literal 5, not this constant, so changing this value
+	/// alone changes nothing.
+	/// </summary>
+	public const byte SlaveWaitMilliseconds = 5;
+
+	public const int DefaultTimeout = 1000;
+
+	public PLC_Timer Time;
+
+	public int _BaudRate = 9600;
+
+	public int _DataBits = 8;
+
+	public StopBits _StopBits = StopBits.One;
+
+	public Parity _Parity;
+
+	public static bool Simulation;
+
+	public bool Alarm;
+
+	public byte AlarmID;
+
+	public object Lock = new object();
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ModbusRTU(string portName)
+		: base(portName, 9600, Parity.None, 8, StopBits.One)
+	{
+		XoB4I3bKEkj1JteqvZ.okyGxZX5UFafZ6h7U1.QbdevVdzZxHbh();
+		NewLine = ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(54);
+		PortName = portName;
+		BaudRate = 9600;
+		Parity = Parity.None;
+		DataBits = 8;
+		StopBits = StopBits.One;
+		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ModbusRTU(string portName, int baudRate)
+		: base(portName, baudRate, Parity.None, 8, StopBits.One)
+	{
+		XoB4I3bKEkj1JteqvZ.okyGxZX5UFafZ6h7U1.QbdevVdzZxHbh();
+		NewLine = ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(54);
+		PortName = portName;
+		BaudRate = baudRate;
+		Parity = Parity.None;
+		DataBits = 8;
+		StopBits = StopBits.One;
+		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ModbusRTU(string portName, int baudRate, Parity parity)
+		: base(portName, baudRate, parity, 8, StopBits.One)
+	{
+		XoB4I3bKEkj1JteqvZ.okyGxZX5UFafZ6h7U1.QbdevVdzZxHbh();
+		NewLine = ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(54);
+		PortName = portName;
+		BaudRate = baudRate;
+		Parity = parity;
+		DataBits = 8;
+		StopBits = StopBits.One;
+		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ModbusRTU(string portName, int baudRate, Parity parity, int dataBits)
+		: base(portName, baudRate, parity, dataBits, StopBits.One)
+	{
+		XoB4I3bKEkj1JteqvZ.okyGxZX5UFafZ6h7U1.QbdevVdzZxHbh();
+		NewLine = ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(54);
+		PortName = portName;
+		BaudRate = baudRate;
+		Parity = parity;
+		DataBits = dataBits;
+		StopBits = StopBits.One;
+		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ModbusRTU(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits)
+		: base(portName, baudRate, parity, dataBits, stopBits)
+	{
+		XoB4I3bKEkj1JteqvZ.okyGxZX5UFafZ6h7U1.QbdevVdzZxHbh();
+		NewLine = ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(54);
+		PortName = portName;
+		BaudRate = baudRate;
+		Parity = parity;
+		DataBits = dataBits;
+		StopBits = stopBits;
+		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void ModbusOpen()
+	{
+		try
+		{
+			// An open port is closed first, so the current PortName, BaudRate and framing take
+			// effect on the new open.
+			if (base.IsOpen)
+			{
+				Close();
+			}
+			// Both timeouts are reapplied on every open, so blocking reads and writes fail after
+			// about one second.
+			ReadTimeout = 1000;
+			WriteTimeout = 1000;
+			Open();
+			Time.Start();
+		}
+		catch (Exception ex)
+		{
+			// Open errors are shown to the user and not thrown, so callers continue with the port
+			// possibly closed.
+			MessageBox.Show(ex.ToString(), ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2762));
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void SendDataMethod(byte[] data)
+	{
+		if (!base.IsOpen)
+		{
+			Open();
+		}
+		// Any stale bytes are discarded before sending, so an earlier late reply cannot be read as
+		// the answer to this request.
+		if (base.BytesToRead > 0)
+		{
+			byte[] buffer = new byte[base.BytesToRead];
+			Read(buffer, 0, buffer.Length);
+		}
+		Write(data, 0, data.Length);
+		// This short pause after writing gives the slave time to start its reply before polling
+		// begins.
+		Thread.Sleep(5);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private bool IsMatchingResponse(byte[] request, byte[] response)
+	{
+		// Only the slave address and the function code are compared. A Modbus exception reply sets
+		// the high bit of the function code, so it counts as a mismatch.
+		if (request[0] != response[0])
+		{
+			return false;
+		}
+		if (request[1] != response[1])
+		{
+			return false;
+		}
+		return true;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public BitArray ReadCoils(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadCoils, startAddress, numberOfPoints);
+				SendDataMethod(array);
+				// Up to 1000 polls with a 1 ms sleep each, so the wait is at least about one
+				// second before the alarm is raised.
+				for (int i = 0; i < 1000; i++)
+				{
+					// This is the address, function and byte count plus the packed data, without
+					// the two CRC bytes. For example, 10 coils give (10+7)/8 = 2 data bytes, so
+					// the loop waits for 5 bytes.
+					if (base.BytesToRead >= (numberOfPoints + 7) / 8 + 3)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						BitArray result = ParseBits(array2);
+						// A successful reply clears the alarm. Any failure sets it with this
+						// slave's address, so the flag reflects only the latest transaction.
+						Alarm = false;
+						AlarmID = 0;
+						return result;
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				// On a timeout or an exception, an empty BitArray is returned instead of throwing,
+				// so callers must check Count or Alarm.
+				return new BitArray(0);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2788));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return new BitArray(0);
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public BitArray ReadInputs(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadInputs, startAddress, numberOfPoints);
+				SendDataMethod(array);
+				for (int i = 0; i < 1000; i++)
+				{
+					if (base.BytesToRead >= (numberOfPoints + 7) / 8 + 3)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						BitArray result = ParseBits(array2);
+						Alarm = false;
+						AlarmID = 0;
+						return result;
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return new BitArray(0);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2818));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return new BitArray(0);
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ushort[] ReadInputRegisters(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadInputRegisters, startAddress, numberOfPoints);
+				SendDataMethod(array);
+				for (int i = 0; i < 1000; i++)
+				{
+					// Two bytes per register plus the three header bytes, without the CRC. For
+					// example, 2 registers wait for 7 bytes.
+					if (base.BytesToRead >= numberOfPoints * 2 + 3)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						if (IsMatchingResponse(array, array2))
+						{
+							List<ushort> list = ParseRegisters(array2);
+							Alarm = false;
+							AlarmID = 0;
+							return list.ToArray();
+						}
+						// A reply from another slave or another function ends the call at once as
+						// a failure. It does not keep waiting.
+						Alarm = true;
+						AlarmID = slaveAddress;
+						return new ushort[0];
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return new ushort[0];
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2850));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return new ushort[0];
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public ushort[] ReadHoldingRegisters(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadHoldingRegisters, startAddress, numberOfPoints);
+				SendDataMethod(array);
+				for (int i = 0; i < 1000; i++)
+				{
+					if (base.BytesToRead >= numberOfPoints * 2 + 3)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						if (IsMatchingResponse(array, array2))
+						{
+							List<ushort> list = ParseRegisters(array2);
+							Alarm = false;
+							AlarmID = 0;
+							return list.ToArray();
+						}
+						Alarm = true;
+						AlarmID = slaveAddress;
+						return new ushort[0];
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return new ushort[0];
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2850));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return new ushort[0];
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool WriteSingleCoil(byte slaveAddress, ushort startAddress, bool value)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildWriteSingleCoil(slaveAddress, startAddress, value);
+				SendDataMethod(array);
+				for (int i = 0; i < 1000; i++)
+				{
+					// Only the address and function bytes are needed to match. The echoed rest of
+					// the reply and the CRC are not checked.
+					if (base.BytesToRead > 1)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						if (!IsMatchingResponse(array, array2))
+						{
+							// A mismatching chunk has already been read and dropped. The continue
+							// skips the 1 ms sleep, but it still uses one of the 1000 attempts.
+							continue;
+						}
+						Alarm = false;
+						AlarmID = 0;
+						return true;
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2788));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool WriteMultipleCoils(byte slaveAddress, ushort startAddress, bool[] data)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildWriteMultipleCoils(slaveAddress, startAddress, data);
+				SendDataMethod(array);
+				for (int i = 0; i < 1000; i++)
+				{
+					if (base.BytesToRead > 0)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						if (!IsMatchingResponse(array, array2))
+						{
+							continue;
+						}
+						Alarm = false;
+						AlarmID = 0;
+						return true;
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2788));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool WriteSingleRegister(byte slaveAddress, ushort startAddress, ushort value)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildWriteSingleRegister(slaveAddress, startAddress, value);
+				SendDataMethod(array);
+				for (int i = 0; i < 1000; i++)
+				{
+					if (base.BytesToRead > 0)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						if (!IsMatchingResponse(array, array2))
+						{
+							continue;
+						}
+						Alarm = false;
+						AlarmID = 0;
+						return true;
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2902));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public bool WriteMultipleRegisters(byte slaveAddress, ushort startAddress, ushort[] data)
+	{
+		lock (Lock)
+		{
+			try
+			{
+				byte[] array = BuildWriteMultipleRegisters(slaveAddress, startAddress, data);
+				SendDataMethod(array);
+				for (int i = 0; i < 1000; i++)
+				{
+					if (base.BytesToRead > 0)
+					{
+						byte[] array2 = new byte[base.BytesToRead];
+						Read(array2, 0, array2.Length);
+						if (!IsMatchingResponse(array, array2))
+						{
+							continue;
+						}
+						Alarm = false;
+						AlarmID = 0;
+						return true;
+					}
+					Thread.Sleep(1);
+				}
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+				Console.WriteLine(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2902));
+				Alarm = true;
+				AlarmID = slaveAddress;
+				return false;
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte[] BuildReadRequest(byte slaveAddress, ReadFunctionCode functionCode, ushort startAddress, ushort numberOfPoints)
+	{
+		return BuildReadFrame(slaveAddress, functionCode, startAddress, numberOfPoints);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte[] BuildWriteRequest(byte slaveAddress, WriteFunctionCode functionCode, ushort startAddress, object value)
+	{
+		switch (functionCode)
+		{
+		case WriteFunctionCode.WriteSingleCoil:
+			return BuildWriteSingleCoil(slaveAddress, startAddress, (bool)value);
+		case WriteFunctionCode.WriteSingleRegister:
+			return BuildWriteSingleRegister(slaveAddress, startAddress, Convert.ToUInt16(value));
+		case WriteFunctionCode.WriteMultipleCoils:
+			return BuildWriteMultipleCoils(slaveAddress, startAddress, (IEnumerable<bool>)value);
+		case WriteFunctionCode.WriteMultipleRegisters:
+			return BuildWriteMultipleRegisters(slaveAddress, startAddress, (IEnumerable<ushort>)value);
+		default:
+			return null;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte[] BuildReadFrame(byte slaveAddress, ReadFunctionCode functionCode, ushort startAddress, ushort numberOfPoints)
+	{
+		List<byte> list = new List<byte>
+		{
+			slaveAddress,
+			(byte)functionCode
+		};
+		// Modbus sends multi-byte fields big-endian, so on little-endian hosts the bytes are
+		// reversed. For example, slave 1, function 3, start 0x0010, count 2 gives 01 03 00 10 00
+		// 02 followed by the CRC.
+		byte[] bytes = BitConverter.GetBytes(startAddress);
+		byte[] bytes2 = BitConverter.GetBytes(numberOfPoints);
+		if (BitConverter.IsLittleEndian)
+		{
+			Array.Reverse(bytes);
+			Array.Reverse(bytes2);
+		}
+		list.AddRange(bytes);
+		list.AddRange(bytes2);
+		// The CRC covers every byte added before it, so it must be appended last.
+		list.AddRange(CRC16(list));
+		return list.ToArray();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte[] BuildWriteSingleCoil(byte slaveAddress, ushort startAddress, bool value)
+	{
+		List<byte> list = new List<byte>
+		{
+			slaveAddress,
+			5
+		};
+		byte[] bytes = BitConverter.GetBytes(startAddress);
+		if (BitConverter.IsLittleEndian)
+		{
+			Array.Reverse(bytes);
+		}
+		list.Add(bytes[0]);
+		list.Add(bytes[1]);
+		// Modbus encodes ON as FF 00 and OFF as 00 00.
+		list.Add((byte)(value ? byte.MaxValue : 0));
+		list.Add(0);
+		return list.ToArray().Concat(CRC16(list)).ToArray();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte[] BuildWriteSingleRegister(byte slaveAddress, ushort startAddress, ushort value)
+	{
+		byte b = slaveAddress;
+		byte b2 = 6;
+		byte[] bytes = BitConverter.GetBytes(startAddress);
+		byte[] bytes2 = BitConverter.GetBytes(value);
+		if (BitConverter.IsLittleEndian)
+		{
+			Array.Reverse(bytes);
+			Array.Reverse(bytes2);
+		}
+		byte[] collection = new byte[2] { b, b2 };
+		collection = collection.Concat(bytes.Concat(bytes2).ToArray()).ToArray();
+		return collection.Concat(CRC16(collection)).ToArray();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte[] BuildWriteMultipleCoils(byte slaveAddress, ushort startAddress, IEnumerable<bool> values)
+	{
+		List<byte> list = new List<byte>
+		{
+			slaveAddress,
+			15
+		};
+		byte[] bytes = BitConverter.GetBytes(startAddress);
+		// Convert.ToInt16 throws if there are more than 32767 values.
+		byte[] bytes2 = BitConverter.GetBytes(Convert.ToInt16(values.Count()));
+		if (BitConverter.IsLittleEndian)
+		{
+			Array.Reverse(bytes);
+			Array.Reverse(bytes2);
+		}
+		list.Add(bytes[0]);
+		list.Add(bytes[1]);
+		list.Add(bytes2[0]);
+		list.Add(bytes2[1]);
+		List<byte> list2 = new List<byte>();
+		// The coils are packed eight per byte, and the last byte holds the remainder. For example,
+		// 10 coils give 2 bytes, and the second byte carries 2 bits in its low positions.
+		for (int i = 0; i < values.Count(); i += 8)
+		{
+			List<bool> list3 = values.Skip(i).Take(8).ToList();
+			if (list3.Count != 8)
+			{
+				int count = values.Count() % 8;
+				list3 = values.Skip(i).Take(count).ToList();
+			}
+			byte item = PackBits(list3);
+			list2.Add(item);
+		}
+		// The byte count field is one byte, so more than 255 packed bytes would wrap when cast.
+		byte item2 = (byte)list2.Count;
+		list.Add(item2);
+		list.AddRange(list2);
+		return list.ToArray().Concat(CRC16(list).ToArray()).ToArray();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte[] BuildWriteMultipleRegisters(byte slaveAddress, ushort startAddress, IEnumerable<ushort> values)
+	{
+		List<byte> list = new List<byte>
+		{
+			slaveAddress,
+			16
+		};
+		byte[] bytes = BitConverter.GetBytes(startAddress);
+		byte[] bytes2 = BitConverter.GetBytes(Convert.ToInt16(values.Count()));
+		if (BitConverter.IsLittleEndian)
+		{
+			Array.Reverse(bytes);
+			Array.Reverse(bytes2);
+		}
+		list.AddRange(bytes);
+		list.AddRange(bytes2);
+		List<byte> list2 = new List<byte>();
+		foreach (ushort item in values)
+		{
+			byte[] bytes3 = BitConverter.GetBytes(item);
+			if (BitConverter.IsLittleEndian)
+			{
+				Array.Reverse(bytes3);
+			}
+			list2.AddRange(bytes3);
+		}
+		// Each register adds two bytes, so 3 registers give 6. Convert.ToByte throws above 255
+		// bytes.
+		byte item2 = Convert.ToByte(list2.Count);
+		list.Add(item2);
+		list.AddRange(list2);
+		return list.ToArray().Concat(CRC16(list).ToArray()).ToArray();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte PackBits(IEnumerable<bool> bits)
+	{
+		// The first value goes to bit 0, as Modbus coil packing requires. Unused high bits stay 0.
+		byte b = 0;
+		int num = 0;
+		foreach (bool item in bits)
+		{
+			if (item)
+			{
+				b |= (byte)(1 << num);
+			}
+			num++;
+		}
+		return b;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static BitArray ParseBits(byte[] response)
+	{
+		// The byte count at index 2 limits the data read. BitArray maps the bits least significant
+		// first, so bit i is coil start+i.
+		return new BitArray(response.Skip(3).Take(Convert.ToInt32(response[2])).ToArray());
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static List<ushort> ParseRegisters(byte[] response)
+	{
+		List<ushort> list = new List<ushort>();
+		int num = Convert.ToInt32(response[2]);
+		for (int i = 3; i < num + 3; i += 2)
+		{
+			// Each register arrives high byte first, so the pair is swapped before being read as a
+			// little-endian ushort. For example, 01 2C gives 300.
+			byte[] value = new byte[2]
+			{
+				response[i + 1],
+				response[i]
+			};
+			list.Add(BitConverter.ToUInt16(value, 0));
+		}
+		return list;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static byte[] CRC16(byte[] data)
+	{
+		// This is the Modbus CRC-16: initial value 0xFFFF and reflected polynomial 0xA001. On a
+		// little-endian host the low byte is placed first, as the frame requires.
+		int num = data.Length;
+		if (num > 0)
+		{
+			ushort num2 = ushort.MaxValue;
+			for (int i = 0; i < num; i++)
+			{
+				num2 ^= data[i];
+				for (int j = 0; j < 8; j++)
+				{
+					num2 = (ushort)(((num2 & 1) != 0) ? ((uint)(num2 >> 1) ^ 0xA001u) : (uint)(num2 >> 1));
+				}
+			}
+			byte b = (byte)((num2 & 0xFF00) >> 8);
+			byte b2 = (byte)(num2 & 0xFF);
+			if (BitConverter.IsLittleEndian)
+			{
+				return new byte[2] { b2, b };
+			}
+			return new byte[2] { b, b2 };
+		}
+		// Empty input yields two zero bytes instead of a computed CRC.
+		return new byte[2];
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static byte[] CRC16(List<byte> data)
+	{
+		int count = data.Count;
+		if (count > 0)
+		{
+			ushort num = ushort.MaxValue;
+			for (int i = 0; i < count; i++)
+			{
+				num ^= data[i];
+				for (int j = 0; j < 8; j++)
+				{
+					num = (ushort)(((num & 1) != 0) ? ((uint)(num >> 1) ^ 0xA001u) : (uint)(num >> 1));
+				}
+			}
+			byte b = (byte)((num & 0xFF00) >> 8);
+			byte b2 = (byte)(num & 0xFF);
+			if (BitConverter.IsLittleEndian)
+			{
+				return new byte[2] { b2, b };
+			}
+			return new byte[2] { b, b2 };
+		}
+		return new byte[2];
+	}
+}
