@@ -312,7 +312,7 @@ namespace IxroNix.Communication.Control
                 double nozzle = Valve.StackTemperature;
 
 
-                numericTemperatureSV.Value = Valve.TemperatureSV;
+                numericTemperatureSV.Value = (decimal)Valve.TemperatureSV;
                 textBoxTemperature.Text = b.ToString(EFD_PulseValve.NumberDecimal);
                 textBoxStackTemperature.Text = nozzle.ToString(EFD_PulseValve.NumberDecimal);
 

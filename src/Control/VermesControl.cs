@@ -219,7 +219,7 @@ namespace IxroNix.Communication.Control
             this.Cycles.DecimalPlaces = ((ushort)(0));
             this.Cycles.Door = false;
             this.Cycles.ProgramNum = 0;
-            this.Cycles.DTType = IxroNix.Data.PLC.DT_Type.Eight_Bit_Unsigned_Integer;
+            this.Cycles.DTType = IxroNix.Data.PLC.DT_Type.Thirty_Two_Bit_Unsigned_Integer;
             this.Cycles.EEnabled = true;
             this.Cycles.ForeColor = System.Drawing.Color.White;
             this.Cycles.Home = false;

@@ -86,8 +86,8 @@ namespace IxroNix.Communication.PID
                 return (1.0, 1.0, 0.1); // デフォルト値
             }
 
-            // 初期値計算
-            var startAmplity = _responseData[1].output;
+            // 最終値
+            var startAmplity = _responseData[_responseData.Count - 1].output;
 
             // 基準値
             var yBase = _responseData[0].output;

@@ -151,6 +151,11 @@ namespace IxroNix.Communication.PulseValve
         public string Alarm;
 
         /// <summary>
+        /// The format in which cycle, frequency, temperatures and ramps are shown.
+        /// </summary>
+        public const string NumberDecimal = "0.00";
+
+        /// <summary>
         /// Default timing: a 2 ms initial wait, up to 500 polls, and a single attempt.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,4 +1,3 @@
-using IxroNix.Control.Main.BaseForm;
 using System;
 using System.Data;
 using System.IO.Ports;

@@ -1,0 +1,35 @@
+// The stand-in program (see stubs/README.md): one sub-command a stand-in device or station.
+using System;
+using System.Linq;
+using System.Threading;
+
+namespace StandIn
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS...");
+                return 2;
+            }
+            IDisposable standIn;
+            switch (args[0])
+            {
+                case "modbus":
+                    standIn = new ModbusSlave(args[1], args.Skip(2).Select(byte.Parse).DefaultIfEmpty((byte)1).ToArray());
+                    break;
+                default:
+                    Console.Error.WriteLine("unknown stand-in: " + args[0]);
+                    return 2;
+            }
+            Console.WriteLine(args[0] + " stand-in on " + args[1] + "; Ctrl+C ends it.");
+            using (standIn)
+            {
+                Thread.Sleep(Timeout.Infinite);
+            }
+            return 0;
+        }
+    }
+}
