@@ -17,4 +17,6 @@ fi
 mkdir -p build
 gcc -shared -fPIC -O2 -o build/modemlines.so stubs/modemlines.c -ldl
 
+# Lets the daily logs' paths with backslashes stay as they are.
+export MONO_IOMAP=all
 LD_PRELOAD="$PWD/build/modemlines.so" xvfb-run -a dotnet test tests "$@"

@@ -366,6 +366,12 @@ namespace IxroNix.Communication.Other
                                 }
                                 return ResultType.OK;
                             }
+                            // "DOING" holds "NG", so it is told apart first.
+                            else if (AckStr.Contains("DOING"))
+                            {
+                                AddLog_2(DateTime.Now.TimeOfDay.ToString() + "---> " + AckStr);
+                                return ResultType.Busy;
+                            }
                             else if (AckStr.Contains("NG"))
                             {
 
@@ -379,11 +385,6 @@ namespace IxroNix.Communication.Other
                             {
                                 AddLog_2(DateTime.Now.TimeOfDay.ToString() + "---> " + AckStr);
                                 return ResultType.ERR;
-                            }
-                            else if (AckStr.Contains("DOING"))
-                            {
-                                AddLog_2(DateTime.Now.TimeOfDay.ToString() + "---> " + AckStr);
-                                return ResultType.Busy;
                             }
                             else if (AckStr.Contains("MAN"))
                             {

@@ -11,12 +11,15 @@ namespace StandIn
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS...");
+                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS... | aoi TCPPORT");
                 return 2;
             }
             IDisposable standIn;
             switch (args[0])
             {
+                case "aoi":
+                    standIn = new AoiStation(int.Parse(args[1]));
+                    break;
                 case "modbus":
                     standIn = new ModbusSlave(args[1], args.Skip(2).Select(byte.Parse).DefaultIfEmpty((byte)1).ToArray());
                     break;
