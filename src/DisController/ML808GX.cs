@@ -122,9 +122,10 @@ namespace IxroNix.Communication.DisController
                 return false;
             string strByte = Encoding.ASCII.GetString(Ack_Byte);
 
-            // Only this exact frame counts as a positive reply. Any other content, including a
-            // reply that carries data, fails the check and leads to a retry or timeout.
-            return strByte == "\x02" + "2" + "\x06" + "$$";
+            // Only the controller's framed A0 answer, STX "02A02D" ETX, counts as a positive
+            // reply. Any other content, including A2 for a bad checksum, fails the check and leads
+            // to a retry or timeout.
+            return strByte == FormatCommand("A0");
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EON()
@@ -426,9 +427,8 @@ namespace IxroNix.Communication.DisController
             if (Count < 1 || Count > 9999) return false;
             if (PotLife < 1 || PotLife > 9999) return false;
 
-            // The format has nine placeholders but receives ten arguments. RecipeNum fills the GD
-            // field, so each later value shifts one field to the right, and TM_Mode is never sent.
-            if (Send(string.Format("GD{0:D3}TO{1:D3}OP{2:D1}ME{3:D1}SE{4:D1}TI{5:S}CT{6:S}PL{7:S}TM{8:D1}"
+            // The recipe number has a field of its own ahead of GH's fields.
+            if (Send(string.Format("GD{0:D3}{1:D3}TO{2:D3}OP{3:D1}ME{4:D1}SE{5:D1}TI{6:S}CT{7:S}PL{8:S}TM{9:D1}"
                 , RecipeNum, start, end, (int)State, (int)Mode, (int)AccFactorMode
                 , ((int)(Time * 1000.0)).ToString().PadLeft(4, '0'), (Count).ToString().PadLeft(4, '0'), (PotLife).ToString().PadLeft(4, '0'), (int)TM_Mode)) == true)
             {

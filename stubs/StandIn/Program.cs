@@ -11,7 +11,7 @@ namespace StandIn
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS... | aoi TCPPORT");
+                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS... | ml808gx PORT | valve PORT | uv PORT ADDRESS | scale PORT LOAD | reader PORT CODE | aoi TCPPORT");
                 return 2;
             }
             IDisposable standIn;
@@ -19,6 +19,21 @@ namespace StandIn
             {
                 case "aoi":
                     standIn = new AoiStation(int.Parse(args[1]));
+                    break;
+                case "ml808gx":
+                    standIn = new ML808GXController(args[1]);
+                    break;
+                case "valve":
+                    standIn = new ProportionalValveDevice(args[1]);
+                    break;
+                case "uv":
+                    standIn = new UVMeterDevice(args[1], args.Length > 2 ? byte.Parse(args[2]) : (byte)1);
+                    break;
+                case "scale":
+                    standIn = new ScaleDevice(args[1]) { Load = args.Length > 2 ? double.Parse(args[2]) : 0 };
+                    break;
+                case "reader":
+                    standIn = new CodeReaderDevice(args[1]) { Code = args.Length > 2 ? args[2] : "" };
                     break;
                 case "modbus":
                     standIn = new ModbusSlave(args[1], args.Skip(2).Select(byte.Parse).DefaultIfEmpty((byte)1).ToArray());
