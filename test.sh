@@ -19,4 +19,5 @@ gcc -shared -fPIC -O2 -o build/modemlines.so stubs/modemlines.c -ldl
 
 # Lets the daily logs' paths with backslashes stay as they are.
 export MONO_IOMAP=all
+dotnet build examples/VermesExample -v quiet -nologo
 LD_PRELOAD="$PWD/build/modemlines.so" xvfb-run -a dotnet test tests "$@"

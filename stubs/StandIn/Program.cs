@@ -11,7 +11,7 @@ namespace StandIn
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS... | ml808gx PORT | valve PORT | uv PORT ADDRESS | scale PORT LOAD | reader PORT CODE | aoi TCPPORT");
+                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS... | ml808gx PORT | valve PORT | uv PORT ADDRESS | scale PORT LOAD | reader PORT CODE | vermes PORT | aoi TCPPORT");
                 return 2;
             }
             IDisposable standIn;
@@ -34,6 +34,9 @@ namespace StandIn
                     break;
                 case "reader":
                     standIn = new CodeReaderDevice(args[1]) { Code = args.Length > 2 ? args[2] : "" };
+                    break;
+                case "vermes":
+                    standIn = new VermesValve(args[1]);
                     break;
                 case "modbus":
                     standIn = new ModbusSlave(args[1], args.Skip(2).Select(byte.Parse).DefaultIfEmpty((byte)1).ToArray());
