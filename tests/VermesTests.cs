@@ -11,8 +11,10 @@ namespace IxroNix.Communication.Tests
 {
     /// <summary>
     /// Vermes and VermesControl against the stand-in valve, on a port named "COM" + number in the
-    /// current folder. One class, so PLC.Sys.Simulation changes no other test's run.
+    /// current folder. One class, so PLC.Sys.Simulation changes no other test's run; the Windows
+    /// Forms tests run one at a time.
     /// </summary>
+    [Collection("Windows Forms")]
     public sealed class VermesTests : IDisposable
     {
         private static int _nextAddress = 1000;

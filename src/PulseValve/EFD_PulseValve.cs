@@ -1580,7 +1580,7 @@ namespace IxroNix.Communication.PulseValve
                                 {
                                     if (Value1.Contains(Value.ToString(538.ACII_Value())))
                                     {
-                                        OpenRamp = Value / 1000;
+                                        OpenRamp = Value / 1000.0;
                                         IsRun = true;
                                     }
                                     break;
@@ -1660,7 +1660,7 @@ namespace IxroNix.Communication.PulseValve
                                 {
                                     if (Value1.Contains(Value.ToString(538.ACII_Value())))
                                     {
-                                        CloseRamp = Convert.ToDouble(Value / 1000);
+                                        CloseRamp = Convert.ToDouble(Value / 1000.0);
                                         IsRun = true;
                                     }
                                     break;

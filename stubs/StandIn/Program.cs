@@ -11,7 +11,7 @@ namespace StandIn
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS... | ml808gx PORT | valve PORT | uv PORT ADDRESS | scale PORT LOAD | reader PORT CODE | vermes PORT | aoi TCPPORT");
+                Console.Error.WriteLine("usage: StandIn.exe modbus PORT ADDRESS... | ml808gx PORT | valve PORT | uv PORT ADDRESS | scale PORT LOAD | reader PORT CODE | vermes PORT | efd PORT | aoi TCPPORT");
                 return 2;
             }
             IDisposable standIn;
@@ -37,6 +37,9 @@ namespace StandIn
                     break;
                 case "vermes":
                     standIn = new VermesValve(args[1]);
+                    break;
+                case "efd":
+                    standIn = new EfdValve(args[1]);
                     break;
                 case "modbus":
                     standIn = new ModbusSlave(args[1], args.Skip(2).Select(byte.Parse).DefaultIfEmpty((byte)1).ToArray());
