@@ -8,10 +8,10 @@ namespace IxroNix.Control.Main
     /// </summary>
     public class DoubleClass
     {
-        public readonly ushort[] DT;
-        public readonly PLC.DT_Type Type;
+        private readonly ushort[] DT;
+        private readonly PLC.DT_Type Type;
         public readonly ushort Addr;
-        public readonly int Decimals;
+        private readonly int Decimals;
 
         public DoubleClass(ushort[] DT, PLC.DT_Type type, ushort addr, int decimals)
         {

@@ -13,8 +13,8 @@ namespace IxroNix.Control.Main
 
         public event TickEventHandler Tick;
 
-        public readonly string Name;
-        public readonly int Interval;
+        private readonly string Name;
+        private readonly int Interval;
         private Thread _thread;
         private volatile bool _running;
 

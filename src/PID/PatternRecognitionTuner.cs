@@ -80,13 +80,5 @@ namespace IxroNix.Communication.PID
             }
             return response[response.Count - 1].time - 1.0;
         }
-
-        /// <summary>
-        /// 応答データ取得
-        /// </summary>
-        public IReadOnlyList<(double time, double output)> GetResponseData()
-        {
-            return _responseData.AsReadOnly();
-        }
     }
 }
