@@ -1,6 +1,9 @@
 using IxroNix.Communication.PID;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace IxroNix.Communication.Tests
@@ -25,9 +28,14 @@ namespace IxroNix.Communication.Tests
         }
 
         /// <summary>
-        /// Crosses the relay's hysteresis band in one sample, so the relay tuner counts its cycles.
+        /// Runs a tuning on a task, so that a tuner that never returns fails the test.
         /// </summary>
-        private static Func<double, double> OscillatesUnderRelay() => FirstOrderWithLag(4.0, 0.1, 5);
+        private static T Within<T>(Func<T> tune)
+        {
+            var task = Task.Run(tune);
+            Assert.True(task.Wait(TimeSpan.FromSeconds(20)), "The tuning did not return.");
+            return task.Result;
+        }
 
         [Fact]
         public void PidControllerLimitsFiltersAndResets()
@@ -55,6 +63,22 @@ namespace IxroNix.Communication.Tests
         }
 
         [Fact]
+        public void AdaptivePidStopsTheIntegralAtTheOutputLimit()
+        {
+            var pid = new AdaptiveErrorPID();
+            pid.SetErrorThresholds(10, 2, 0.5, 0.05, 50, 0.02, 0.1);
+            var watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 1000)
+            {
+                pid.Compute(30, 25);
+                Thread.Sleep(10);
+            }
+            // Ki 60 (50 boosted) on an error of 5 passes the limit of 100 within about 0.4 s.
+            Assert.Equal(100.0, pid._output);
+            Assert.InRange(pid._integral, 100.0, 110.0);
+        }
+
+        [Fact]
         public void ZieglerNicholsTunesInBothMethods()
         {
             var step = new ZieglerNicholsTuner(ZieglerNicholsTuner.Method.StepResponse).AutoTune(FirstOrderWithLag());
@@ -71,7 +95,7 @@ namespace IxroNix.Communication.Tests
         public void RelayFeedbackTunesFromTheOscillation()
         {
             var tuner = new RelayFeedbackTuner(null);
-            var (kp, ti, td) = tuner.AutoTune(OscillatesUnderRelay(), 1.0, 0.0);
+            var (kp, ti, td) = Within(() => tuner.AutoTune(FirstOrderWithLag(1.5, 2.0, 30), 0.3, 0.0));
             Assert.True(kp > 0 && ti > 0);
             Assert.Equal(ti / 4, td, 6);
             Assert.Contains(tuner.GetTuningData(), d => d.input < 0);
@@ -125,7 +149,7 @@ namespace IxroNix.Communication.Tests
                 FirstOutput(SelfTuningPIDController.TuningMode.PatternRecognition, FirstOrderWithLag()), 9);
             Assert.Equal(new OptimizationBasedTuner(null).GeneticAlgorithmTune(FirstOrderWithLag(), 1.0, 10.0).Kp,
                 FirstOutput(SelfTuningPIDController.TuningMode.GeneticAlgorithm, FirstOrderWithLag()), 9);
-            Assert.NotEqual(1.0, FirstOutput(SelfTuningPIDController.TuningMode.RelayFeedback, OscillatesUnderRelay()));
+            Assert.NotEqual(1.0, Within(() => FirstOutput(SelfTuningPIDController.TuningMode.RelayFeedback, FirstOrderWithLag(4.0, 4.0))));
         }
     }
 }

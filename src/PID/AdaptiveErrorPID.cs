@@ -169,8 +169,8 @@ namespace IxroNix.Communication.PID
                 double integralGain = 0.3; // 降低积分增益
                 
                 // 抗饱和处理
-                if (_outputMax > 0 && _integral >= (_outputMax / _ki) && error > 0) return;
-                if (_outputMax > 0 && _integral <= (_outputMin / _ki) && error < 0) return;
+                if (_outputMax > 0 && _integral >= _outputMax && error > 0) return;
+                if (_outputMax > 0 && _integral <= _outputMin && error < 0) return;
                 
                 _integral += _ki * error * deltaTime * integralGain;
             }
@@ -178,8 +178,8 @@ namespace IxroNix.Communication.PID
             else
             {
                 // 抗饱和处理
-                if (_outputMax > 0 && _integral >= (_outputMax / _ki) && error > 0) return;
-                if (_outputMax > 0 && _integral <= (_outputMin / _ki) && error < 0) return;
+                if (_outputMax > 0 && _integral >= _outputMax && error > 0) return;
+                if (_outputMax > 0 && _integral <= _outputMin && error < 0) return;
                 
                 // Ki is folded into the integral at each step, so later gain changes do not
                 // rescale what has already accumulated.

@@ -78,15 +78,12 @@ namespace IxroNix.Communication.PID
                     isPositiveCycle = true;
 
                     // ゼロクロス検出（サイクル完了）
-                    if (previousError < 0 && error > 0)
+                    _levelengthHistory.Add(currentTime);
+                    // 安定サイクルの時刻記録
+                    if (_levelengthHistory.Count > 1)
                     {
-                        _levelengthHistory.Add(currentTime);
-                        // 安定サイクルの時刻記録
-                        if (_levelengthHistory.Count > 1)
-                        {
-                            levelengthHistory.Add(_levelengthHistory[_levelengthHistory.Count - 1]);
-                            cycleCount++;
-                        }
+                        levelengthHistory.Add(_levelengthHistory[_levelengthHistory.Count - 1]);
+                        cycleCount++;
                     }
                 }
 
