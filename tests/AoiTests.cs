@@ -57,6 +57,14 @@ namespace IxroNix.Communication.Tests
         }
 
         [Fact]
+        public void AnNGAnswerComesBackAsNG()
+        {
+            Assert.True(_aoi.Tcp_Client());
+            _station.AnswersNG = true;
+            Assert.Equal(Result.NG, _aoi.ProductChange("Glass7"));
+        }
+
+        [Fact]
         public void DisabledOrUnconnectedCommandsDoNotReachTheStation()
         {
             Assert.Equal(Result.NG, _aoi.ProductChange("Glass7"));

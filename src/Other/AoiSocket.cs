@@ -375,11 +375,8 @@ namespace IxroNix.Communication.Other
                             else if (AckStr.Contains("NG"))
                             {
 
-                                // An NG reply is returned as OK, so callers of ResultWaite cannot
-                                // tell NG from OK by the return value; only the logged text and
-                                // AckStr show it.
                                 AddLog_2(DateTime.Now.TimeOfDay.ToString() + "---> " + AckStr);
-                                return ResultType.OK;
+                                return ResultType.NG;
                             }
                             else if (AckStr.Contains("ERROR"))
                             {

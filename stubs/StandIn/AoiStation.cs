@@ -1,4 +1,4 @@
-// Stand-in for the optical inspection (AOI) station (see stubs/README.md): a TCP listener on
+// Stand-in for the optical inspection (AOI) station (see README.md, "Stand-ins (stubs/)"): a TCP listener on
 // 127.0.0.1 that answers each CRLF-ended command line with one CRLF-ended line, from what it has
 // been sent. An inspection started on a PT runs until its ImageGetEnd; its result is then OK.
 using System;
@@ -20,6 +20,10 @@ namespace StandIn
         public string Product;
         public string LastPanelId;
         public int Heartbeats;
+        /// <summary>
+        /// Set by a test's own call: what would be answered OK is answered NG.
+        /// </summary>
+        public bool AnswersNG;
 
         public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
 
@@ -59,7 +63,10 @@ namespace StandIn
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        byte[] reply = Encoding.UTF8.GetBytes(Answer(line) + "\r\n");
+                        string answer = Answer(line);
+                        if (AnswersNG && answer == "OK")
+                            answer = "NG";
+                        byte[] reply = Encoding.UTF8.GetBytes(answer + "\r\n");
                         client.GetStream().Write(reply, 0, reply.Length);
                     }
                 }
