@@ -174,6 +174,17 @@ namespace IxroNix.Communication.Tests
         }
 
         [Fact]
+        public void HeaterSetpointKeepsItsTenthsAndTheAlarmIsShown()
+        {
+            _form.numericTemperatureSV.Value = 44.5m;
+            Assert.Equal(44.5, _valve.TemperatureSV);
+
+            _device.AlarmText = "E05";
+            Assert.True(_valve.ReadyAlarm(out _));
+            WaitOnScreen(() => _form.textBoxAlarm.Text == "E05");
+        }
+
+        [Fact]
         public void ModeButtonAndPowerButtonReachTheValve()
         {
             typeof(System.Windows.Forms.Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)

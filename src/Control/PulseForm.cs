@@ -204,9 +204,7 @@ namespace IxroNix.Communication.Control
         {
             if (Init)
             {
-                // Convert.ToUInt16 rounds the two-decimal setpoint to a whole degree, half to
-                // even. So 45.50 becomes 46 and 44.50 becomes 44.
-                Valve.SetHeaterTem(Convert.ToUInt16(numericTemperatureSV.Value));
+                Valve.SetHeaterTem(Convert.ToDouble(numericTemperatureSV.Value));
             }
         }
 

@@ -657,7 +657,7 @@ namespace IxroNix.Communication.PulseValve
                                 {
                                     // Any reply that REC_Str accepts counts as success, including
                                     // an empty payload.
-                                    Alarm = Value;
+                                    Alarm = this.Alarm = Value;
                                     IsRun = true;
                                     break;
                                 }
