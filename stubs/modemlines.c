@@ -1,5 +1,5 @@
 /*
- * Stand-in for the modem lines of a serial port on a pseudo-terminal (see stubs/README.md).
+ * Stand-in for the modem lines of a serial port on a pseudo-terminal (see README.md, "Stand-ins (stubs/)").
  * Loaded with LD_PRELOAD: Mono's SerialPort sets DTR and RTS through the modem-line ioctls,
  * which a pseudo-terminal refuses. When the real call fails, these four requests are answered
  * with success and no lines set; every other call is the real one.

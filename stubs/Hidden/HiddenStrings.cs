@@ -1,4 +1,4 @@
-// Stand-in for the string table that the first commit hides (see stubs/README.md). It returns a
+// Stand-in for the string table that the first commit hides (see README.md, "Stand-ins (stubs/)"). It returns a
 // placeholder that names the number it was asked for, never the hidden text.
 namespace ArINp1rN63qU7o9vlH
 {

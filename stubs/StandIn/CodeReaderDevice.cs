@@ -1,4 +1,4 @@
-// Stand-in for the VCR code reader (see stubs/README.md): a trigger (16 54 0D, or 67 0D) is
+// Stand-in for the VCR code reader (see README.md, "Stand-ins (stubs/)"): a trigger (16 54 0D, or 67 0D) is
 // answered with the code in front of it, as one line ending in "\n".
 using System.Collections.Generic;
 

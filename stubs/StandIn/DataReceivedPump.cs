@@ -1,4 +1,4 @@
-// Part of the serial host stand-in (see stubs/README.md). Mono never raises
+// Part of the serial host stand-in (see README.md, "Stand-ins (stubs/)"). Mono never raises
 // SerialPort.DataReceived; while the port is open, this raises it whenever bytes wait, on one
 // thread of its own, as Windows does.
 using System;

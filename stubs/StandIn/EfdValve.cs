@@ -1,4 +1,4 @@
-// Stand-in for the EFD pulse valve (see stubs/README.md). The valve's commands, reply markers and
+// Stand-in for the EFD pulse valve (see README.md, "Stand-ins (stubs/)"). The valve's commands, reply markers and
 // number formats are hidden strings; this stand-in speaks in the same placeholders, from the same
 // stand-in lookup (n.ACII_Value()), and never in the hidden text. Each line the driver writes ends
 // in the placeholder that names its command; a reply is two blanks, the payload and the success

@@ -1,4 +1,4 @@
-// Stand-in for the ML808GX dispenser controller (see stubs/README.md). ENQ is answered with ACK;
+// Stand-in for the ML808GX dispenser controller (see README.md, "Stand-ins (stubs/)"). ENQ is answered with ACK;
 // a framed command (STX, two hex digits of length, the command, two hex digits of checksum, ETX)
 // with A0, or with A2 when its checksum is wrong; EOT ends the exchange. It keeps pressure and
 // time per channel (PH, DH, SC; CH chooses the channel), and after AH's A0 an ACK is answered with

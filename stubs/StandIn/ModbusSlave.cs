@@ -1,4 +1,4 @@
-// Stand-in for the Modbus RTU devices (see stubs/README.md): a slave that keeps coils, discrete
+// Stand-in for the Modbus RTU devices (see README.md, "Stand-ins (stubs/)"): a slave that keeps coils, discrete
 // inputs, holding and input registers in memory for each address it serves. It answers function
 // codes 1, 2, 3, 4, 5, 6, 15 and 16 with the Modbus CRC, drops a frame whose CRC is wrong, and
 // stays silent for an address it does not serve.

@@ -1,4 +1,4 @@
-// The stand-in program (see stubs/README.md): one sub-command a stand-in device or station.
+// The stand-in program (see README.md, "Stand-ins (stubs/)"): one sub-command a stand-in device or station.
 using System;
 using System.Linq;
 using System.Threading;

@@ -1,4 +1,4 @@
-// Stand-in for the ProportionalValve (see stubs/README.md). Frames are [length, command code,
+// Stand-in for the ProportionalValve (see README.md, "Stand-ins (stubs/)"). Frames are [length, command code,
 // data…]: Reset, ReadParameter, WriteSV, ReadSV and ReadPV are answered in kind, data high byte
 // first. It keeps SV and the parameters; PV follows SV.
 using System.Collections.Generic;

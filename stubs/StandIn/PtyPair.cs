@@ -1,4 +1,4 @@
-// Part of the serial host stand-in (see stubs/README.md): two linked pseudo-terminals from
+// Part of the serial host stand-in (see README.md, "Stand-ins (stubs/)"): two linked pseudo-terminals from
 // socat. What one end writes, the other reads.
 using System;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// Stand-in for the WZA215 scale (see stubs/README.md). ESC 'P' CR LF is answered with a weight
+// Stand-in for the WZA215 scale (see README.md, "Stand-ins (stubs/)"). ESC 'P' CR LF is answered with a weight
 // line (text, '+', the number, CR LF); ESC 'T' CR LF zeroes the weight at the present load.
 using System.Collections.Generic;
 using System.Globalization;

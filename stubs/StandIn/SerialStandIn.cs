@@ -1,4 +1,4 @@
-// Part of the device stand-ins (see stubs/README.md): a device on the far end of a
+// Part of the device stand-ins (see README.md, "Stand-ins (stubs/)"): a device on the far end of a
 // pseudo-terminal pair. It collects what the driver writes and answers each whole request.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the UV meter (see stubs/README.md). Frames are A5 5A, address, length, command…,
+// Stand-in for the UV meter (see README.md, "Stand-ins (stubs/)"). Frames are A5 5A, address, length, command…,
 // with the Modbus CRC low byte first. 0x01 (hand-connected open) and 0x82 (level-mode valve) are
 // answered in 10 bytes with the status in byte 7; 0xC1 starts a check and 0xC2 stops it, answered
 // in 12 bytes with the status in byte 9 and, for 0xC2, the energy taken in since the start in

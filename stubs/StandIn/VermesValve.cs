@@ -1,4 +1,4 @@
-// Stand-in for the Vermes valve (see stubs/README.md). Commands are text ending in CR; each reply
+// Stand-in for the Vermes valve (see README.md, "Stand-ins (stubs/)"). Commands are text ending in CR; each reply
 // ends in "OK". It keeps the heater setpoint, the actual temperature (one degree nearer the
 // setpoint at each PUR1T?), the cycle count (one per PUR1VU/PUR1VD pair) and the six raw
 // parameters.
