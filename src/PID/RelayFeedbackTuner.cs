@@ -46,7 +46,6 @@ namespace IxroNix.Communication.PID
         {
             var output = initialOutput;
             var relayState = _config.Amplitude;
-            var previousError = setpoint - output;
             var isPositiveCycle = true;
 
             // チューニングデータリセット
@@ -93,7 +92,6 @@ namespace IxroNix.Communication.PID
                 // データ記録
                 _tuningData.Add((currentTime, relayState, output));
 
-                previousError = error;
                 System.Threading.Thread.SpinWait(10);
             }
 
