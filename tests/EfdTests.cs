@@ -184,17 +184,29 @@ namespace IxroNix.Communication.Tests
             WaitOnScreen(() => _form.textBoxAlarm.Text == "E05");
         }
 
+        private static void LeftButton(string mouseEvent, System.Windows.Forms.Control control) =>
+            typeof(System.Windows.Forms.Control).GetMethod(mouseEvent, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+
         [Fact]
         public void ModeButtonAndPowerButtonReachTheValve()
         {
-            typeof(System.Windows.Forms.Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(_form.radioButtonContinuous, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+            LeftButton("OnMouseClick", _form.radioButtonContinuous);
             Assert.Equal("Continuous", _device.Mode);
             WaitOnScreen(() => _form.radioButtonContinuous.Checked);
 
             _form.buttonPower.PerformClick();
             Assert.True(_device.PowerON);
             WaitOnScreen(() => _form.numericOnTime.Enabled && _form.buttonPower.Text == "断电");
+        }
+
+        [Fact]
+        public void ValveStaysOpenWhileItsButtonIsHeld()
+        {
+            LeftButton("OnMouseDown", _form.buttonValve);
+            Assert.True(_device.ValveOpen);
+            LeftButton("OnMouseUp", _form.buttonValve);
+            Assert.False(_device.ValveOpen);
         }
     }
 }

@@ -10,6 +10,8 @@ namespace IxroNix.Communication.Control
             {
                 components.Dispose();
             }
+            if (disposing)
+                pictureFont.Dispose();
             base.Dispose(disposing);
         }
 
@@ -705,7 +707,7 @@ namespace IxroNix.Communication.Control
             this.buttonValve.TabStop = false;
             this.buttonValve.UserClass = IxroNix.Data.PLC.UserClass.Operator;
             this.buttonValve.UseVisualStyleBackColor = false;
-            this.buttonValve.MouseClick += new System.Windows.Forms.MouseEventHandler(this.buttonValve_MouseClick);
+            this.buttonValve.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonValve_MouseClick);
             this.buttonValve.MouseUp += new System.Windows.Forms.MouseEventHandler(this.buttonValve_MouseUp);
             // 
             // buttonPower

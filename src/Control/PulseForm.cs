@@ -22,6 +22,11 @@ namespace IxroNix.Communication.Control
         public bool Init = false;
 
         /// <summary>
+        /// The font of the picture's labels, made once for every repaint.
+        /// </summary>
+        private readonly Font pictureFont = new Font("宋体", 9);
+
+        /// <summary>
         /// Name becomes the window title in OnLoad.
         /// </summary>
         public PulseForm(string Name)
@@ -81,8 +86,9 @@ namespace IxroNix.Communication.Control
 
         void buttonValve_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            // Turning on is done on MouseClick and turning off on MouseUp. The flag and colour are
-            // set here at once, so the button does not wait for the next timer tick.
+            // Wired to MouseDown: the valve opens while the button is held and closes on MouseUp.
+            // The flag and colour are set here at once, so the button does not wait for the next
+            // timer tick.
             if (Init & e.Button == MouseButtons.Left)
                 if (!Valve.ValveON)
                 {
@@ -292,7 +298,8 @@ namespace IxroNix.Communication.Control
                 textBoxCycle.Text = cycle.ToString(EFD_PulseValve.NumberDecimal);
                 textBoxFrequency.Text = Frequency.ToString(EFD_PulseValve.NumberDecimal);
 
-                numericDispenseCount.Value = Valve.DispenseCount;
+                if (Valve.DispenseCount >= numericDispenseCount.Minimum && Valve.DispenseCount <= numericDispenseCount.Maximum)
+                    numericDispenseCount.Value = Valve.DispenseCount;
 
                 switch (Valve.HeaterStatus)
                 {
@@ -310,7 +317,8 @@ namespace IxroNix.Communication.Control
                 double nozzle = Valve.StackTemperature;
 
 
-                numericTemperatureSV.Value = (decimal)Valve.TemperatureSV;
+                if ((decimal)Valve.TemperatureSV >= numericTemperatureSV.Minimum && (decimal)Valve.TemperatureSV <= numericTemperatureSV.Maximum)
+                    numericTemperatureSV.Value = (decimal)Valve.TemperatureSV;
                 textBoxTemperature.Text = b.ToString(EFD_PulseValve.NumberDecimal);
                 textBoxStackTemperature.Text = nozzle.ToString(EFD_PulseValve.NumberDecimal);
 
@@ -375,9 +383,8 @@ namespace IxroNix.Communication.Control
                     numericOpenRamp.Maximum = (decimal)(Valve.ON_Time - 0.02);
                 else
                     numericOpenRamp.Maximum = 0.5M;
-                // A zero reading leaves the control as it is. The value is written without a range
-                // check, so a ramp above the maximum just set ends up in the catch block.
-                if (Valve.OpenRamp != 0)
+                // A zero reading, or one outside the range just set, leaves the control as it is.
+                if (Valve.OpenRamp != 0 && (decimal)Valve.OpenRamp >= numericOpenRamp.Minimum && (decimal)Valve.OpenRamp <= numericOpenRamp.Maximum)
                     numericOpenRamp.Value = (decimal)Valve.OpenRamp;
 
 
@@ -386,17 +393,17 @@ namespace IxroNix.Communication.Control
                     numericCloseRamp.Maximum = (decimal)(Valve.OFF_Time - 0.02);
                 else
                     numericCloseRamp.Maximum = Convert.ToDecimal(0.5);
-                if (Valve.CloseRamp != 0)
+                if (Valve.CloseRamp != 0 && (decimal)Valve.CloseRamp >= numericCloseRamp.Minimum && (decimal)Valve.CloseRamp <= numericCloseRamp.Maximum)
                     numericCloseRamp.Value = (decimal)Valve.CloseRamp;
 
 
                 //关阀电压
-                if (Valve.CloseVoltage != 0)
+                if (Valve.CloseVoltage != 0 && Valve.CloseVoltage >= numericCloseVoltage.Minimum && Valve.CloseVoltage <= numericCloseVoltage.Maximum)
                 {
                     numericCloseVoltage.Value = Valve.CloseVoltage;
                 }
                 //针行
-                if (Valve.Stroke != 0)
+                if (Valve.Stroke != 0 && Valve.Stroke >= numericStroke.Minimum && Valve.Stroke <= numericStroke.Maximum)
                 {
                     numericStroke.Value = Valve.Stroke;
                 }
@@ -422,10 +429,14 @@ namespace IxroNix.Communication.Control
             catch (Exception error)
             {
                 // Any failing step ends the refresh for this tick and leaves the later controls
-                // unchanged. Only Service users and above see the error; everyone else sees
-                // nothing.
+                // unchanged. Only Service users and above see the error, with the timer stopped
+                // until the box is closed; everyone else sees nothing.
                 if (PLC.User >= PLC.UserClass.Service)
+                {
+                    Timer1.Stop();
                     MessageBox.Show(error.ToString());
+                    Timer1.Start();
+                }
             }
 
 
@@ -462,7 +473,7 @@ namespace IxroNix.Communication.Control
             MyP.Y = 0;
             using (var myBrush = new SolidBrush(Color.DodgerBlue))
             {
-                g.DrawString("阀电压：" + Valve.CloseVoltage + "V！", new Font("宋体", 9), myBrush, MyP);
+                g.DrawString("阀电压：" + Valve.CloseVoltage + "V！", pictureFont, myBrush, MyP);
             }
 
             MyPoint2.X = 20;
@@ -477,28 +488,28 @@ namespace IxroNix.Communication.Control
             MyP.Y = pictureBox1.Height - 16;
             using (var myBrush = new SolidBrush(Color.DodgerBlue))
             {
-                g.DrawString("周期：" + Valve.Cycle.ToString(EFD_PulseValve.NumberDecimal) + "S。", new Font("宋体", 9), myBrush, MyP);
+                g.DrawString("周期：" + Valve.Cycle.ToString(EFD_PulseValve.NumberDecimal) + "S。", pictureFont, myBrush, MyP);
             }
             MyP.X = -1;
             // Placed 5 pixels above the stroke level so the label sits just over the green line.
             MyP.Y = pictureBox1.Height - 25 - Valve.Stroke / 100f * (pictureBox1.Height - 40);
             using (var myBrush = new SolidBrush(Color.DodgerBlue))
             {
-                g.DrawString(Valve.Stroke + "% 针位", new Font("宋体", 9), myBrush, MyP);
+                g.DrawString(Valve.Stroke + "% 针位", pictureFont, myBrush, MyP);
             }
 
             MyP.X = (float)(20 + (Valve.OpenRamp / (float)Valve.Cycle) * (pictureBox1.Width - 40));
             MyP.Y = pictureBox1.Height - 16;
             using (var myBrush = new SolidBrush(Color.DodgerBlue))
             {
-                g.DrawString("开上升:" + Valve.OpenRamp.ToString(EFD_PulseValve.NumberDecimal) + "S。", new Font("宋体", 9), myBrush, MyP);
+                g.DrawString("开上升:" + Valve.OpenRamp.ToString(EFD_PulseValve.NumberDecimal) + "S。", pictureFont, myBrush, MyP);
             }
             MyP.X = (float)(20 + ((Valve.ON_Time + Valve.CloseRamp) / (float)Valve.Cycle) * (pictureBox1.Width - 40));
 
             MyP.Y = pictureBox1.Height - 35 - Valve.Stroke / 100f * (pictureBox1.Height - 40);
             using (var myBrush = new SolidBrush(Color.DodgerBlue))
             {
-                g.DrawString("关下降:" + Valve.CloseRamp.ToString(EFD_PulseValve.NumberDecimal) + "S。", new Font("宋体", 9), myBrush, MyP);
+                g.DrawString("关下降:" + Valve.CloseRamp.ToString(EFD_PulseValve.NumberDecimal) + "S。", pictureFont, myBrush, MyP);
             }
 
             // These labels use fixed pixel offsets from the close-ramp end and can run past the
@@ -507,14 +518,14 @@ namespace IxroNix.Communication.Control
             MyP.Y = pictureBox1.Height - 36;
             using (var myBrush = new SolidBrush(Color.DodgerBlue))
             {
-                g.DrawString("开放时间:" + Valve.ON_Time.ToString(EFD_PulseValve.NumberDecimal) + "S。", new Font("宋体", 9), myBrush, MyP);
+                g.DrawString("开放时间:" + Valve.ON_Time.ToString(EFD_PulseValve.NumberDecimal) + "S。", pictureFont, myBrush, MyP);
             }
 
             MyP.X = (float)(100 + ((Valve.ON_Time + Valve.CloseRamp) / (float)Valve.Cycle) * (pictureBox1.Width - 40));
             MyP.Y = (float)(pictureBox1.Height - 16 - Valve.Stroke / 100f * (pictureBox1.Height - 40));
             using (var myBrush = new SolidBrush(Color.DodgerBlue))
             {
-                g.DrawString("关闭时间:" + Valve.OFF_Time.ToString(EFD_PulseValve.NumberDecimal) + "S。", new Font("宋体", 9), myBrush, MyP);
+                g.DrawString("关闭时间:" + Valve.OFF_Time.ToString(EFD_PulseValve.NumberDecimal) + "S。", pictureFont, myBrush, MyP);
             }
 
             myPointf[0].X = (float)(20);

@@ -49,8 +49,8 @@ namespace IxroNix.Communication.Control
         {
 
             InitializeComponent();
-            // Subscribes to a static event, so the theme source holds a reference to this panel
-            // for as long as the handler stays attached.
+            // Subscribes to a static event; Dispose detaches the handler, so the theme source
+            // does not keep a disposed panel.
             BaseTheme.ThemeChage += OnThemeChanged;
         }
 
@@ -137,6 +137,8 @@ namespace IxroNix.Communication.Control
 
                 components.Dispose();
             }
+            if (disposing)
+                BaseTheme.ThemeChage -= OnThemeChanged;
             base.Dispose(disposing);
         }
 
