@@ -334,8 +334,8 @@ namespace IxroNix.Communication.DisController
             if (OffDelay < 0.0 || OffDelay > 9.9999) return false;
 
             if (Send(string.Format("DD{0:D3}ON{1:S}OF{2:S}"
-                , ch, ((int)(OnDelay * 10000.0)).ToString().PadLeft(5, '0')
-                , ((int)(OffDelay * 10000.0)).ToString().PadLeft(5, '0'))) == true) {
+                , ch, ((int)Math.Round(OnDelay * 10000.0)).ToString().PadLeft(5, '0')
+                , ((int)Math.Round(OffDelay * 10000.0)).ToString().PadLeft(5, '0'))) == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
             }
@@ -350,7 +350,7 @@ namespace IxroNix.Communication.DisController
 
             // Pressure is sent in tenths, truncated, in four digits. Example: 250.5 becomes
             // "2505", and 800.0 becomes "8000".
-            if (Send("PH" + ch.ToString().PadLeft(3, '0') + "PR" + ((int)(Press * 10.0)).ToString().PadLeft(4, '0')) == true) {
+            if (Send("PH" + ch.ToString().PadLeft(3, '0') + "PR" + ((int)Math.Round(Press * 10.0)).ToString().PadLeft(4, '0')) == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
             }
@@ -366,7 +366,7 @@ namespace IxroNix.Communication.DisController
             // Time is sent in milliseconds, truncated, in four digits. Example: 0.5 s becomes
             // "0500". The multiplication can truncate a value such as 0.01 to 9 rather than 10.
             if (Send(string.Format("DH{0:D3}TI{1:S}"
-                , ch, ((int)(Time * 1000.0)).ToString().PadLeft(4, '0'))) == true) {
+                , ch, ((int)Math.Round(Time * 1000.0)).ToString().PadLeft(4, '0'))) == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
             }
@@ -383,10 +383,10 @@ namespace IxroNix.Communication.DisController
             if (OffDelay < 0.0 || OffDelay > 9.9999) return false;
 
             if (Send(string.Format("SC{0:D3}PR{1:S}TI{2:S}ON{3:S}OF{4:S}",
-                ch, ((int)(Press * 10.0)).ToString().PadLeft(4, '0'),
-                ((int)(Time * 1000.0)).ToString().PadLeft(4, '0')
-                , ((int)(OnDelay * 10000.0)).ToString().PadLeft(5, '0')
-                , ((int)(OffDelay * 10000.0)).ToString().PadLeft(5, '0'))) == true) {
+                ch, ((int)Math.Round(Press * 10.0)).ToString().PadLeft(4, '0'),
+                ((int)Math.Round(Time * 1000.0)).ToString().PadLeft(4, '0')
+                , ((int)Math.Round(OnDelay * 10000.0)).ToString().PadLeft(5, '0')
+                , ((int)Math.Round(OffDelay * 10000.0)).ToString().PadLeft(5, '0'))) == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
             }
@@ -407,7 +407,7 @@ namespace IxroNix.Communication.DisController
             // the enum fields one digit each, and time, count and pot life four digits each.
             if (Send(string.Format("GH{0:D3}TO{1:D3}OP{2:D1}ME{3:D1}SE{4:D1}TI{5:S}CT{6:S}PL{7:S}TM{8:D1}"
                 , start, end, (int)State, (int)Mode, (int)AccFactorMode
-                , ((int)(Time * 1000.0)).ToString().PadLeft(4, '0'), (Count).ToString().PadLeft(4, '0'), (PotLife).ToString().PadLeft(4, '0'), (int)TM_Mode)) == true)
+                , ((int)Math.Round(Time * 1000.0)).ToString().PadLeft(4, '0'), (Count).ToString().PadLeft(4, '0'), (PotLife).ToString().PadLeft(4, '0'), (int)TM_Mode)) == true)
             {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
@@ -430,7 +430,7 @@ namespace IxroNix.Communication.DisController
             // The recipe number has a field of its own ahead of GH's fields.
             if (Send(string.Format("GD{0:D3}{1:D3}TO{2:D3}OP{3:D1}ME{4:D1}SE{5:D1}TI{6:S}CT{7:S}PL{8:S}TM{9:D1}"
                 , RecipeNum, start, end, (int)State, (int)Mode, (int)AccFactorMode
-                , ((int)(Time * 1000.0)).ToString().PadLeft(4, '0'), (Count).ToString().PadLeft(4, '0'), (PotLife).ToString().PadLeft(4, '0'), (int)TM_Mode)) == true)
+                , ((int)Math.Round(Time * 1000.0)).ToString().PadLeft(4, '0'), (Count).ToString().PadLeft(4, '0'), (PotLife).ToString().PadLeft(4, '0'), (int)TM_Mode)) == true)
             {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
@@ -473,6 +473,9 @@ namespace IxroNix.Communication.DisController
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AH()
         {
+            // The read-back after AH holds the same lock as Send, so no other command's exchange
+            // comes between them.
+            lock (Lock)
             if (Send("AH") == true) {
                 // Twenty bytes are expected for the read-back frame. Sending ACK after the command
                 // asks the controller to transmit its data.
