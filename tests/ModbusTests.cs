@@ -8,6 +8,8 @@ using System;
 using System.Collections;
 using System.IO.Ports;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace IxroNix.Communication.Tests
@@ -60,6 +62,50 @@ namespace IxroNix.Communication.Tests
 
             _slave.Slaves[2].InputRegisters[4] = 4242;
             Assert.Equal(new ushort[] { 4242 }, _master.ReadInputRegisters(2, 4, 1));
+        }
+
+        /// <summary>
+        /// Runs call with the device end answered by hand: once the request (requestLength bytes)
+        /// is in, each chunk goes out 20 ms after the one before, and the reply ends in its CRC.
+        /// </summary>
+        private T AnswerByHand<T>(Func<T> call, int requestLength, params byte[][] chunks)
+        {
+            _slave.Dispose();
+            using (var device = new SerialPort(_line.Device, 9600) { ReadTimeout = 2000 })
+            {
+                device.Open();
+                var result = Task.Run(call);
+                for (int read = 0; read < requestLength;)
+                    read += device.Read(new byte[requestLength], 0, requestLength - read);
+                byte[] reply = chunks.SelectMany(c => c).ToArray();
+                foreach (byte[] chunk in chunks.Concat(new[] { ModbusRTU.CRC16(reply) }))
+                {
+                    device.Write(chunk, 0, chunk.Length);
+                    Thread.Sleep(20);
+                }
+                return result.Result;
+            }
+        }
+
+        [Fact]
+        public void WritesWaitForMoreThanTheFirstByteOfTheReply()
+        {
+            Assert.True(AnswerByHand(() => _master.WriteMultipleCoils(1, 10, new[] { true, false }), 10,
+                new byte[] { 1 }, new byte[] { 15, 0, 10, 0, 2 }));
+            Assert.True(AnswerByHand(() => _master.WriteSingleRegister(1, 7, 300), 8,
+                new byte[] { 1 }, new byte[] { 6, 0, 7, 1, 44 }));
+            Assert.True(AnswerByHand(() => _master.WriteMultipleRegisters(1, 8, new ushort[] { 1 }), 11,
+                new byte[] { 1 }, new byte[] { 16, 0, 8, 0, 1 }));
+            Assert.False(_master.Alarm);
+        }
+
+        [Fact]
+        public void BitReadsRejectAnExceptionReply()
+        {
+            Assert.Empty(AnswerByHand(() => _master.ReadCoils(1, 0, 8), 8, new byte[] { 1, 0x81, 2 }));
+            Assert.True(_master.Alarm);
+            Assert.Empty(AnswerByHand(() => _master.ReadInputs(1, 0, 8), 8, new byte[] { 1, 0x82, 2 }));
+            Assert.Equal(1, _master.AlarmID);
         }
 
         [Fact]

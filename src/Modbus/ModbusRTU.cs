@@ -189,6 +189,12 @@ public partial class ModbusRTU : SerialPort
 					{
 						byte[] array2 = new byte[base.BytesToRead];
 						Read(array2, 0, array2.Length);
+						if (!IsMatchingResponse(array, array2))
+						{
+							Alarm = true;
+							AlarmID = slaveAddress;
+							return new BitArray(0);
+						}
 						BitArray result = ParseBits(array2);
 						// A successful reply clears the alarm. Any failure sets it with this
 						// slave's address, so the flag reflects only the latest transaction.
@@ -230,6 +236,12 @@ public partial class ModbusRTU : SerialPort
 					{
 						byte[] array2 = new byte[base.BytesToRead];
 						Read(array2, 0, array2.Length);
+						if (!IsMatchingResponse(array, array2))
+						{
+							Alarm = true;
+							AlarmID = slaveAddress;
+							return new BitArray(0);
+						}
 						BitArray result = ParseBits(array2);
 						Alarm = false;
 						AlarmID = 0;
@@ -397,7 +409,7 @@ public partial class ModbusRTU : SerialPort
 				SendDataMethod(array);
 				for (int i = 0; i < 1000; i++)
 				{
-					if (base.BytesToRead > 0)
+					if (base.BytesToRead > 1)
 					{
 						byte[] array2 = new byte[base.BytesToRead];
 						Read(array2, 0, array2.Length);
@@ -437,7 +449,7 @@ public partial class ModbusRTU : SerialPort
 				SendDataMethod(array);
 				for (int i = 0; i < 1000; i++)
 				{
-					if (base.BytesToRead > 0)
+					if (base.BytesToRead > 1)
 					{
 						byte[] array2 = new byte[base.BytesToRead];
 						Read(array2, 0, array2.Length);
@@ -477,7 +489,7 @@ public partial class ModbusRTU : SerialPort
 				SendDataMethod(array);
 				for (int i = 0; i < 1000; i++)
 				{
-					if (base.BytesToRead > 0)
+					if (base.BytesToRead > 1)
 					{
 						byte[] array2 = new byte[base.BytesToRead];
 						Read(array2, 0, array2.Length);
