@@ -87,6 +87,8 @@ namespace IxroNix.Communication.Other
                 // read.
                 lock (this)
                 {
+                    // The client of an earlier connection is closed, connected or not.
+                    Server?.Close();
                     Server = new TcpClient(IP, port);
                     // Socket-level timeouts of 1 s apply to blocking Send and Receive; the reply
                     // wait itself is timed separately by ReturnDelay.
@@ -160,7 +162,7 @@ namespace IxroNix.Communication.Other
         {
             try
             {
-                DirPath = DateTime.Now.Month.ToString("00");
+                string DirPath = DateTime.Now.Month.ToString("00");
                 DirPath += DateTime.Now.Day.ToString("00");
                 DirPath = FileName + "_ALog_" + DateTime.Now.Year.ToString() + DirPath + ".txt";
 
@@ -175,12 +177,15 @@ namespace IxroNix.Communication.Other
 
             }
 
-            // Keeps only the latest 200 entries in memory. List access is not synchronized, while
-            // the timer thread and callers both add entries.
-            Log.Add(Str);
-            if (Log.Count > 200)
+            // Keeps only the latest 200 entries in memory. The timer thread and callers both add
+            // entries, so the list is locked.
+            lock (Log)
             {
-                Log.RemoveAt(0);
+                Log.Add(Str);
+                if (Log.Count > 200)
+                {
+                    Log.RemoveAt(0);
+                }
             }
         }
 
@@ -192,7 +197,7 @@ namespace IxroNix.Communication.Other
         {
             try
             {
-                DirPath = DateTime.Now.Month.ToString("00");
+                string DirPath = DateTime.Now.Month.ToString("00");
                 DirPath += DateTime.Now.Day.ToString("00");
                 DirPath = FileName + "_ALog_" + DateTime.Now.Year.ToString() + DirPath + ".txt";
 
@@ -207,10 +212,13 @@ namespace IxroNix.Communication.Other
 
             }
 
-            Log_2.Add(Str);
-            if (Log_2.Count > 200)
+            lock (Log_2)
             {
-                Log_2.RemoveAt(0);
+                Log_2.Add(Str);
+                if (Log_2.Count > 200)
+                {
+                    Log_2.RemoveAt(0);
+                }
             }
         }
 
@@ -229,8 +237,8 @@ namespace IxroNix.Communication.Other
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread once a second. It does not take lock(this) itself, though
-        /// Test and Tcp_Client do, so its close path can run while a command holds the lock.
+        /// Runs on a thread-pool thread once a second. Its close paths take lock(this), as Test and
+        /// Tcp_Client do, so they wait for a command that holds the lock.
         /// </summary>
         private void Timer(object sender, ElapsedEventArgs e)
         {
@@ -257,6 +265,8 @@ namespace IxroNix.Communication.Other
 
                                 try
                                 {
+                                    // Taken under the commands' lock, so no command is cut off.
+                                    lock (this)
                                     if (Server != null)
                                     {
                                         if (Server.Connected == true)
@@ -304,6 +314,7 @@ namespace IxroNix.Communication.Other
                 {
                     try
                     {
+                        lock (this)
                         if (Server != null)
                         {
                             if (Server.Connected == true)
@@ -332,6 +343,7 @@ namespace IxroNix.Communication.Other
                 // Polls about once per millisecond, so ReturnDelay = 300 gives roughly 300 ms or
                 // more before giving up with No_Result; Thread.Sleep(1) usually lasts longer than
                 // 1 ms, so the real wait is longer.
+                AckStr = "";
                 for (int i = 0; i <= ReturnDelay; i++)
                 {
                     if (Server?.Client?.Available > 0)
@@ -341,11 +353,10 @@ namespace IxroNix.Communication.Other
 
                         Server.Client.Receive(readByte);
 
-                        AckStr = Encoding.UTF8.GetString(readByte, 0, readByte.Length);
+                        AckStr += Encoding.UTF8.GetString(readByte, 0, readByte.Length);
 
-                        // A reply counts only when the bytes read in this one pass contain CRLF; a
-                        // chunk without it is dropped and the next read starts from a fresh
-                        // buffer, so a reply split across reads is never joined.
+                        // A reply counts once the bytes read so far contain CRLF; a chunk without
+                        // it is kept and joined with the next.
                         if (AckStr.Contains("\r\n"))
                         {
                             // Any complete reply resets the heartbeat counter, so a successful
@@ -359,10 +370,13 @@ namespace IxroNix.Communication.Other
                                 // A heartbeat OK goes only to the in-memory Log and not to the
                                 // file, which keeps the once-per-probe replies out of the daily
                                 // file.
-                                Log.Add(DateTime.Now.TimeOfDay.ToString() + "---> " + AckStr);
-                                if (Log.Count > 200)
+                                lock (Log)
                                 {
-                                    Log.RemoveAt(0);
+                                    Log.Add(DateTime.Now.TimeOfDay.ToString() + "---> " + AckStr);
+                                    if (Log.Count > 200)
+                                    {
+                                        Log.RemoveAt(0);
+                                    }
                                 }
                                 return ResultType.OK;
                             }
@@ -423,6 +437,7 @@ namespace IxroNix.Communication.Other
         {
             try
             {
+                AckStr = "";
                 for (int i = 0; i <= ReturnDelay; i++)
                 {
                     // Accesses Server.Client directly with no null checks; any exception here is
@@ -434,7 +449,7 @@ namespace IxroNix.Communication.Other
 
                         Server.Client.Receive(readByte);
 
-                        AckStr = Encoding.UTF8.GetString(readByte, 0, readByte.Length);
+                        AckStr += Encoding.UTF8.GetString(readByte, 0, readByte.Length);
                         if (AckStr.Contains("\r\n"))
                         {
                             TestCt = 0;
