@@ -83,8 +83,8 @@ namespace IxroNix.Communication.Tests
         {
             var step = new ZieglerNicholsTuner(ZieglerNicholsTuner.Method.StepResponse).AutoTune(FirstOrderWithLag());
             Assert.InRange(step.Kp, 1e-4, 10);
-            // Integral time 2L, with L read from the start of the record (the step comes at 1 s).
-            Assert.InRange(step.Ki, 2.0, 3.0);
+            // Integral time 2L, with L the plant's 0.2 s dead time after the step at 1 s.
+            Assert.InRange(step.Ki, 0.38, 0.44);
             Assert.Equal(step.Ki / 4, step.Kd, 6);
             var critical = new ZieglerNicholsTuner(ZieglerNicholsTuner.Method.CriticalOscillation).AutoTune(FirstOrderWithLag());
             Assert.True(critical.Kp > 0 && critical.Ki > 0 && critical.Kd > 0);
@@ -99,6 +99,27 @@ namespace IxroNix.Communication.Tests
             Assert.True(kp > 0 && ti > 0);
             Assert.Equal(ti / 4, td, 6);
             Assert.Contains(tuner.GetTuningData(), d => d.input < 0);
+        }
+
+        [Fact]
+        public void RelayFeedbackTakesTheUltimateGainFromTheOscillationAmplitude()
+        {
+            // A pure dead time of 30 samples with gain 1.5 swings between -0.75 and 0.75 under the
+            // relay of 0.5: amplitude 0.75, so Ku = 4 x 0.5 / (pi x 0.75) and Kp = 0.6 Ku.
+            var inputs = new Queue<double>();
+            var (kp, _, _) = Within(() => new RelayFeedbackTuner(null).AutoTune(u =>
+            {
+                inputs.Enqueue(u);
+                return inputs.Count > 30 ? 1.5 * inputs.Dequeue() : 0;
+            }, 0.3, 0.0));
+            Assert.Equal(0.6 * 4 * 0.5 / (Math.PI * 0.75), kp, 6);
+        }
+
+        [Fact]
+        public void RelayFeedbackGivesUpOnAPlantThatDoesNotOscillate()
+        {
+            var config = new RelayFeedbackTuner.RelayConfig { MaxTime = 0.5 };
+            Assert.Equal((1.0, 1.0, 0.1), Within(() => new RelayFeedbackTuner(config).AutoTune(u => 0.0, 1.0, 0.0)));
         }
 
         [Fact]
@@ -141,8 +162,9 @@ namespace IxroNix.Communication.Tests
                 return controller.Compute(1.0, 0.0);
             }
 
-            Assert.Equal(1.0, FirstOutput(SelfTuningPIDController.TuningMode.Manual, FirstOrderWithLag()));
-            Assert.Equal(1.0, FirstOutput(SelfTuningPIDController.TuningMode.ZieglerNichols, null));
+            // Manual mode, or no plant to tune on, keeps the gains the controller was made with.
+            Assert.Equal(5.0, FirstOutput(SelfTuningPIDController.TuningMode.Manual, FirstOrderWithLag()));
+            Assert.Equal(5.0, FirstOutput(SelfTuningPIDController.TuningMode.ZieglerNichols, null));
             Assert.Equal(new ZieglerNicholsTuner().AutoTune(FirstOrderWithLag(), 0.0, 1.0, 10.0).Kp,
                 FirstOutput(SelfTuningPIDController.TuningMode.ZieglerNichols, FirstOrderWithLag()), 9);
             Assert.Equal(new PatternRecognitionTuner().AutoTune(FirstOrderWithLag(), 1.0, 20.0).Kp,

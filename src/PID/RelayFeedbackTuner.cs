@@ -58,9 +58,9 @@ namespace IxroNix.Communication.PID
             var startTime = DateTime.Now;
             var cycleCount = 0;
 
-            // The loop ends only after MaxCycles completed cycles. A plant that never oscillates
-            // across the hysteresis band keeps this loop running indefinitely.
-            while (cycleCount < _config.MaxCycles)
+            // The loop ends after MaxCycles completed cycles, or after MaxTime seconds for a plant
+            // that never oscillates across the hysteresis band.
+            while (cycleCount < _config.MaxCycles && (DateTime.Now - startTime).TotalSeconds < _config.MaxTime)
             {
                 var currentTime = (DateTime.Now - startTime).TotalSeconds;
                 var error = setpoint - output;
@@ -148,10 +148,11 @@ namespace IxroNix.Communication.PID
                 return 1.0;
             }
 
-            var outputValues = _tuningData.Select(d => d.output).ToList();
-            var outputAmplitude = outputValues.Max() - outputValues.Min();
+            // 最初のサイクル完了後の振動のみ（過渡応答を除く）
+            var outputValues = _tuningData.Where(d => d.time >= _levelengthHistory[0]).Select(d => d.output).ToList();
+            var outputAmplitude = (outputValues.Max() - outputValues.Min()) / 2;
 
-            // 出力振幅をプロセスゲインとして使用
+            // 出力振幅（ピーク・ツー・ピークの半分）をプロセスゲインとして使用
             return outputAmplitude;
         }
 
@@ -182,6 +183,11 @@ namespace IxroNix.Communication.PID
             /// 最大測定サイクル数
             /// </summary>
             public int MaxCycles { get; set; } = 10;
+
+            /// <summary>
+            /// 最大測定時間（秒）
+            /// </summary>
+            public double MaxTime { get; set; } = 60;
         }
     }
 }

@@ -72,8 +72,8 @@ namespace IxroNix.Communication.PID
             {
                 try
                 {
-                    // These defaults are applied when the system model is null or the mode is
-                    // Manual. They then reach the controller through the conversion below.
+                    // With no system model, or in Manual mode, nothing is tuned and the
+                    // controller keeps the gains it has.
                     var (Kp, Ki, Kd) = (1.0, 1.0, 0.1);
 
                     switch (mode)
@@ -115,7 +115,8 @@ namespace IxroNix.Communication.PID
                     }
 
                     // パラメータ適用
-                    _pidController.SetParameters(Kp, Kp / Ki, Kp * Kd);
+                    if (mode != TuningMode.Manual && systemModel != null)
+                        _pidController.SetParameters(Kp, Kp / Ki, Kp * Kd);
                     _currentMode = mode;
                 }
                 catch (Exception)

@@ -112,8 +112,13 @@ namespace IxroNix.Communication.PID
                 }
             }
 
-            // 遅延時間 L
-            var deadTime = inclinationX;
+            // 遅延時間 L（ステップを印加した最初の試料の時刻から）
+            var deadTime = inclinationX - _responseData.FirstOrDefault(d => d.time >= 1.0).time;
+            // 出力が上昇しない、または遅延のない応答では L を求められない
+            if (maxInclination <= 0 || deadTime <= 0)
+            {
+                return (1.0, 1.0, 0.1); // デフォルト値
+            }
             // 変化率最大時点の変化量を最大変化率で割った値
             var xTimeReach = (inclinationY - yBase) / maxInclination;
 
