@@ -109,6 +109,16 @@ namespace IxroNix.Communication.Tests
         }
 
         [Fact]
+        public void ARetryTakesItsOwnReplyAfterAnErrorReply()
+        {
+            Assert.True(_valve.SerialPort_Open());
+            _valve.RepeatCount = 2;
+            _device.ErrorReplies = 1;
+            Assert.True(_valve.ReadyValveStatus());
+            Assert.False(_valve.ALM);
+        }
+
+        [Fact]
         public void ClosedOrSilentValveFails()
         {
             Assert.False(_valve.SetMode(Mode.Timed));

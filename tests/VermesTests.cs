@@ -4,6 +4,7 @@ using IxroNix.Control.Main;
 using StandIn;
 using System;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -115,6 +116,31 @@ namespace IxroNix.Communication.Tests
             Assert.Equal(15, _valve.OpenTimeMax);
             Assert.Equal(15, _valve.U_OpenTime.Value);
             Assert.Empty(_device.Commands);
+        }
+
+        [Fact]
+        public void ParametersReachTheValveRoundedToItsUnits()
+        {
+            _valve.Open();
+            var p = new Vermes.ParameterStruct { Rising = 0.29, OpenTime = 2.3, Falling = 0.57, NeedleLift = 5, NumberofPulses = 1, Delay = 0.7 };
+            Assert.True(_valve.SetParameter(p));
+            Assert.Equal("29 23 57 5 1 7", string.Join(" ", _device.Parameters));
+        }
+
+        [Fact]
+        public void ASilentValveTimesOutWhenMadeWithABaudRate()
+        {
+            _device.Dispose();
+            using (var valve = new Vermes(_number, _nextAddress += 20, 9600))
+            {
+                valve.Open();
+                var read = Task.Run(() => valve.GetHotTemperature());
+                bool returned = read.Wait(5000);
+                valve.Close();
+                Assert.True(returned, "The read did not return.");
+                Assert.False(read.Result);
+                Assert.True(valve.Alm);
+            }
         }
 
         [Fact]

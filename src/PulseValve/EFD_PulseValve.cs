@@ -243,8 +243,10 @@ namespace IxroNix.Communication.PulseValve
                     // that into ALM = true and false.
                     base.Open();//打开
 
-                    // The handlers are attached only after a successful Open. Each call to this
-                    // method attaches them again.
+                    // The handlers are attached only after a successful Open, once: those of an
+                    // earlier open are detached first.
+                    base.DataReceived -= new SerialDataReceivedEventHandler(SerialPort_DataReceived);
+                    base.ErrorReceived -= new SerialErrorReceivedEventHandler(SerialPort_ErrorReceived);
                     base.DataReceived += new SerialDataReceivedEventHandler(SerialPort_DataReceived);
                     base.ErrorReceived += new SerialErrorReceivedEventHandler(SerialPort_ErrorReceived);
                     // The flag is cleared only when the open succeeds.
@@ -290,12 +292,14 @@ namespace IxroNix.Communication.PulseValve
         bool REC_Str(ref String s)
         {
             // Reply rule: the error marker is checked first and wins even when the success marker
-            // is also present. Without the success marker the reply counts as not yet complete,
-            // and the caller keeps polling.
+            // is also present; an error reply is dropped, so a later attempt reads its own reply.
+            // Without the success marker the reply counts as not yet complete, and the caller
+            // keeps polling.
             try
             {
                 if (ReceivedStr.Contains($"{74.ACII_Value()}"))// 数据返回错误
                 {
+                    ReceivedStr = "";
                     return false;
                 }
                 if (!ReceivedStr.Contains($"{82.ACII_Value()}"))

@@ -85,8 +85,8 @@ namespace IxroNix.Communication.PulseValve
             Time.Tick += Tick;
         }
         /// <summary>
-        /// This overload leaves ReadTimeout and WriteTimeout at the SerialPort defaults and uses a
-        /// different timer period than the other constructor.
+        /// This overload takes the baud rate and uses a different timer period than the other
+        /// constructor.
         /// </summary>
         public Vermes(int Num, int DT_Addr, int BaudRate)
         {
@@ -96,6 +96,8 @@ namespace IxroNix.Communication.PulseValve
             Parity = Parity.None;//校验位
             StopBits = StopBits.One;//停止位
             ErrorReceived += serialPort_ErrorReceived;//异常检测
+            ReadTimeout = 1000;//等待未接收数据时间
+            WriteTimeout = 1000;//等待未发送数据时间
             Init(DT_Addr);
             Time = new PLC_Timer("PulseValve-" + PortName, 1);
             Time.Tick += Tick;
@@ -225,7 +227,11 @@ namespace IxroNix.Communication.PulseValve
                     // timeout throws and sets the alarm.
                     string str = ReadTo("OK");
                     _alm = false;
-                    return int.TryParse(str, out _hotTemperature);
+                    // A reply that is not a number leaves the cached setpoint as it was.
+                    if (!int.TryParse(str, out int hot))
+                        return false;
+                    _hotTemperature = hot;
+                    return true;
                 }
             }
             catch (Exception)
@@ -263,7 +269,10 @@ namespace IxroNix.Communication.PulseValve
                     Thread.Sleep(10);
                     string str = ReadTo("OK");
                     _alm = false;
-                    return int.TryParse(str, out _actTemperature);
+                    if (!int.TryParse(str, out int act))
+                        return false;
+                    _actTemperature = act;
+                    return true;
                 }
             }
             catch (Exception)
@@ -283,8 +292,11 @@ namespace IxroNix.Communication.PulseValve
                     string str = ReadTo("OK");
                     _alm = false;
                     // The cycle count is parsed as unsigned, so a negative reply fails the parse
-                    // and returns false.
-                    return uint.TryParse(str, out _cycles);
+                    // and returns false, leaving the count as it was.
+                    if (!uint.TryParse(str, out uint cycles))
+                        return false;
+                    _cycles = cycles;
+                    return true;
                 }
             }
             catch (Exception)
@@ -352,8 +364,8 @@ namespace IxroNix.Communication.PulseValve
                 lock (this)
                 {
                     // This is the inverse of the scaling in GetParameter, e.g. Rising 1.5 is sent
-                    // as 150. The int cast truncates toward zero rather than rounding.
-                    Write(string.Format("PUR1PARASET {0} {1} {2} {3} {4} {5}\r", (int)(p.Rising * 100), (int)(p.OpenTime * 10), (int)(p.Falling * 100), p.NeedleLift, p.NumberofPulses, (int)(p.Delay * 10)));
+                    // as 150, rounded to the nearest unit.
+                    Write(string.Format("PUR1PARASET {0} {1} {2} {3} {4} {5}\r", (int)Math.Round(p.Rising * 100), (int)Math.Round(p.OpenTime * 10), (int)Math.Round(p.Falling * 100), p.NeedleLift, p.NumberofPulses, (int)Math.Round(p.Delay * 10)));
                     Thread.Sleep(10);
                     string str = ReadTo("OK");
                     // A reply counts as an acknowledgement only if the text read before "OK"

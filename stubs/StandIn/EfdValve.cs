@@ -33,6 +33,10 @@ namespace StandIn
         public int CloseNum = 2;
         public ulong ShotsCount;
         public string AlarmText = "";
+        /// <summary>
+        /// A test sets it: that many of the next commands are answered with the error marker.
+        /// </summary>
+        public int ErrorReplies;
         public readonly List<string> Commands = new List<string>();
 
         public EfdValve(string portName) : base(portName)
@@ -60,6 +64,12 @@ namespace StandIn
             int start = line.LastIndexOf('<');
             string suffix = start < 0 ? "" : line.Substring(start);
             string value = start < 0 ? line : line.Substring(0, start);
+            if (ErrorReplies > 0)
+            {
+                ErrorReplies--;
+                Send("  " + P(74));
+                return length;
+            }
             string payload = Apply(suffix, value);
             if (payload != null)
                 Send("  " + payload + P(82));
