@@ -48,6 +48,8 @@ namespace  IxroNix.Communication.VCR
             this.StopBits = StopBits.One;
             //串口超时时间
             this.ReadTimeout = 50;
+            // The reader ends its answers in CR, as its commands end.
+            this.NewLine = "\r";
    
             //打开事件 串口接收到数据时产生的事件
             this.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
@@ -112,8 +114,8 @@ namespace  IxroNix.Communication.VCR
 
             try
             {
-                // ReadLine waits for the default line ending "\n"; if it has not arrived within
-                // the 50 ms ReadTimeout, a TimeoutException is raised and shown.
+                // ReadLine waits for the line ending CR; if it has not arrived within the 50 ms
+                // ReadTimeout, a TimeoutException is raised and shown.
                 if (this.BytesToRead>0)
                 {
                     this.Rxstr = this.ReadLine();

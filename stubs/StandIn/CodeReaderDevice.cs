@@ -1,5 +1,5 @@
 // Stand-in for the VCR code reader (see README.md, "Stand-ins (stubs/)"): a trigger (16 54 0D, or 67 0D) is
-// answered with the code in front of it, as one line ending in "\n".
+// answered with the code in front of it, as one line ending in CR.
 using System.Collections.Generic;
 
 namespace StandIn
@@ -24,7 +24,7 @@ namespace StandIn
             if ((length == 3 && received[0] == 0x16 && received[1] == 0x54) || (length == 2 && received[0] == 0x67))
             {
                 Triggers++;
-                Send(Code + "\n");
+                Send(Code + "\r");
             }
             return length;
         }
