@@ -55,11 +55,11 @@ namespace IxroNix.Communication.Meter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public short UV_HandConnectedOpen(byte Addr)
         {
-            // The settings are synced before the port lock is taken here, so another caller could
-            // change them between the sync and the send.
-            SyncPortSettings();
+            // The settings are synced under the port lock, so no other caller can change them
+            // between the sync and the send.
             lock (Master.Lock)
             {
+                SyncPortSettings();
                 if (Master.IsOpen)
                 {
                     // Stale bytes are cleared so that the reply read below belongs only to this
@@ -81,13 +81,14 @@ namespace IxroNix.Communication.Meter
                     // parameters taking the high byte first and then the low byte.
                     CRC16(sendData, 8, out sendData[9], out sendData[8]);
                     Master.Write(sendData, 0, sendData.Length);
-                    // Waits up to about one second for the first reply byte, then 5 ms more so the
-                    // rest of the frame can arrive.
+                    // Waits up to about one second for the first reply byte, then 5 ms more than a
+                    // 12-byte frame of 10 bits a byte takes at the baud rate, so the rest of the
+                    // frame can arrive.
                     for (int i = 0; i < 1000; i++)
                     {
                         if (Master.BytesToRead > 0)
                         {
-                            Thread.Sleep(5);
+                            Thread.Sleep(5 + 12 * 10 * 1000 / BaudRate);
                             break;
                         }
                         else
@@ -130,9 +131,9 @@ namespace IxroNix.Communication.Meter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public short UV_SetLevelModeVlave(byte Addr, byte ChNum, byte Valve)
         {
-            SyncPortSettings();
             lock (Master.Lock)
             {
+                SyncPortSettings();
                 if (Master.IsOpen)
                 {
                     Master.DiscardInBuffer();
@@ -154,7 +155,7 @@ namespace IxroNix.Communication.Meter
                     {
                         if (Master.BytesToRead > 0)
                         {
-                            Thread.Sleep(5);
+                            Thread.Sleep(5 + 12 * 10 * 1000 / BaudRate);
                             break;
                         }
                         else
@@ -194,9 +195,9 @@ namespace IxroNix.Communication.Meter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public short UVCheck_Start(byte Addr)
         {
-            SyncPortSettings();
             lock (Master.Lock)
             {
+                SyncPortSettings();
                 if (Master.IsOpen)
                 {
                     Master.DiscardInBuffer();
@@ -220,7 +221,7 @@ namespace IxroNix.Communication.Meter
                     {
                         if (Master.BytesToRead > 0)
                         {
-                            Thread.Sleep(5);
+                            Thread.Sleep(5 + 12 * 10 * 1000 / BaudRate);
                             break;
                         }
                         else
@@ -261,9 +262,9 @@ namespace IxroNix.Communication.Meter
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int UVCheck_Stop(byte Addr, ref int EnergyValue)
         {
-            SyncPortSettings();
             lock (Master.Lock)
             {
+                SyncPortSettings();
                 if (Master.IsOpen)
                 {
                     Master.DiscardInBuffer();
@@ -285,7 +286,7 @@ namespace IxroNix.Communication.Meter
                     {
                         if (Master.BytesToRead > 0)
                         {
-                            Thread.Sleep(5);
+                            Thread.Sleep(5 + 12 * 10 * 1000 / BaudRate);
                             break;
                         }
                         else

@@ -163,7 +163,7 @@ namespace IxroNix.Communication.Valve
                         // Ack_Byte is null until a command has been sent, so data arriving before
                         // that causes an exception that sets Alarm.
                         Ack_Byte = new byte[this.BytesToRead];
-                        this.Read(Ack_Byte, 0, this.BytesToRead);
+                        this.Read(Ack_Byte, 0, Ack_Byte.Length);
                     }
                 }
                 
@@ -654,7 +654,9 @@ namespace IxroNix.Communication.Valve
         {
             try
             {
-         
+                // The settings and the request go out under one hold of the master's lock, so a
+                // device sharing the master cannot change the settings between them.
+                lock (Master.Lock)
                 if (Master.IsOpen)
                 {   // 串口波特率等参数设置
                     this.Message();
@@ -683,7 +685,7 @@ namespace IxroNix.Communication.Valve
         {
             try
             {
-       
+                lock (Master.Lock)
                 if (Master.IsOpen)
                 {   // 串口波特率等参数设置 | 如果串口被强制改变 也会重新初始化波特率
                     this.Message();
@@ -710,6 +712,7 @@ namespace IxroNix.Communication.Valve
             try
             {
                 ushort pressureValue = 0;
+                lock (Master.Lock)
                 if (Master.IsOpen)
                 {   // 串口波特率等参数设置 | 如果串口被强制改变 也会重新初始化波特率
                     this.Message();

@@ -122,6 +122,9 @@ namespace IxroNix.Communication.Weigh
         public bool SetZero(byte slaveStation, ushort Index)
         {
             // When the port is closed nothing is sent and the call returns false.
+            // The settings and the write go out under one hold of the master's lock, so a device
+            // sharing the master cannot change the settings between them.
+            lock (Master.Lock)
             if (Master.IsOpen) {   // 串口波特率等参数设置
                 Message();
                 //设置灵闪未置0 的相关通道

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Text;
 using Microsoft.VisualBasic;
 using System.Globalization;
+using System.Linq;
 
 namespace IxroNix.Communication.Weigh
 {
@@ -97,7 +98,8 @@ namespace IxroNix.Communication.Weigh
                         {
                                 this.Weight = 0;
                         }
-                        else if (Value.Length>1 && double.TryParse(Value[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double val))         
+                        // The number ends where its unit (kg) begins.
+                        else if (Value.Length>1 && double.TryParse(new string(Value[1].Trim().TakeWhile(c => !char.IsLetter(c)).ToArray()), NumberStyles.Float, CultureInfo.InvariantCulture, out double val))         
                         { 
                             this.Weight = val;                            
                         }
@@ -105,11 +107,11 @@ namespace IxroNix.Communication.Weigh
                 }
              
             }
-            catch (System.TimeoutException TimeOut)
+            catch (Exception err)
             {
-                // Only timeouts are caught here; any other exception thrown in the handler is not
-                // handled.
-                Interaction.MsgBox(TimeOut.ToString(), MsgBoxStyle.OkOnly);
+                // Any exception in the handler, a timeout or a port closed under it, is shown
+                // here, so none escapes on the serial event thread.
+                Interaction.MsgBox(err.ToString(), MsgBoxStyle.OkOnly);
 
             }
         }
