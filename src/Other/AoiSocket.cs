@@ -58,7 +58,6 @@ namespace IxroNix.Communication.Other
         public List<string> Log = new List<string>();
         public List<string> Log_2 = new List<string>();
         private int TestErr = 0;
-        private string DirPath = "";
         string FileName = "";
         System.Timers.Timer Main_Timer;
         public string IP = "127.0.0.1";
