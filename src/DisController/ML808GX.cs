@@ -348,7 +348,7 @@ namespace IxroNix.Communication.DisController
             if (ch < 0 || ch > 399) return false;
             if (Press < 20.0 || Press > 800.0) return false;
 
-            // Pressure is sent in tenths, truncated, in four digits. Example: 250.5 becomes
+            // Pressure is sent in tenths, rounded, in four digits. Example: 250.5 becomes
             // "2505", and 800.0 becomes "8000".
             if (Send("PH" + ch.ToString().PadLeft(3, '0') + "PR" + ((int)Math.Round(Press * 10.0)).ToString().PadLeft(4, '0')) == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
@@ -363,8 +363,8 @@ namespace IxroNix.Communication.DisController
             if (ch < 0 || ch > 399) return false;
             if (Time < 0.01 || Time > 9.999) return false;
 
-            // Time is sent in milliseconds, truncated, in four digits. Example: 0.5 s becomes
-            // "0500". The multiplication can truncate a value such as 0.01 to 9 rather than 10.
+            // Time is sent in milliseconds, rounded, in four digits. Example: 0.5 s becomes
+            // "0500", and 0.01 s becomes "0010".
             if (Send(string.Format("DH{0:D3}TI{1:S}"
                 , ch, ((int)Math.Round(Time * 1000.0)).ToString().PadLeft(4, '0'))) == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
