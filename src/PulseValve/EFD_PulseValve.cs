@@ -69,7 +69,13 @@ namespace IxroNix.Communication.PulseValve
         /// Cleared only once per command, before the retry loop. A later attempt therefore still
         /// sees text left over from an earlier attempt.
         /// </summary>
-        private string ReceivedStr; // 用于接收数据暂存
+        private string receivedStr; // 用于接收数据暂存
+        /// <summary>
+        /// The DataReceived handler appends under ReceivedLock, and every assignment takes it too,
+        /// so a clear is not undone by an append that read the old text.
+        /// </summary>
+        private readonly object ReceivedLock = new object();
+        private string ReceivedStr { get { return receivedStr; } set { lock (ReceivedLock) receivedStr = value; } }
         private readonly Stopwatch RunTimer; // 用于计时
         /// <summary>
         /// 阀模式
@@ -168,8 +174,8 @@ namespace IxroNix.Communication.PulseValve
         }
 
         /// <summary>
-        /// Runs on the SerialPort event thread, not the UI thread, and appends without taking
-        /// lock(this).
+        /// Runs on the SerialPort event thread, not the UI thread, and appends under ReceivedLock
+        /// without taking lock(this).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
@@ -182,6 +188,7 @@ namespace IxroNix.Communication.PulseValve
                     // raise another DataReceived event.
                     Byte[] ReceivedData = new Byte[BytesToRead];
                     Read(ReceivedData, 0, ReceivedData.Length);
+                    lock (ReceivedLock)
                     for (Int32 i = 0; i < ReceivedData.Length; i++)
                     {
                         // Each byte becomes the char with the same code (0 to 255), so bytes are
