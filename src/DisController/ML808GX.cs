@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Text;
 using System.Threading;
-using System.Runtime.CompilerServices;
 
 namespace IxroNix.Communication.DisController
 {
@@ -52,7 +51,6 @@ namespace IxroNix.Communication.DisController
         public object Lock = new object();
         protected internal byte[] Ack_Byte;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ML808GX(string portName)
         {
             ReturnDelay = 1000;
@@ -64,7 +62,6 @@ namespace IxroNix.Communication.DisController
             StopBits = StopBits.One;
             DataReceived += ML808_GX_DataReceived;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ML808GX(string portName, int baudRate)
         {
             ReturnDelay = 1000;
@@ -76,7 +73,6 @@ namespace IxroNix.Communication.DisController
             StopBits = StopBits.One;
             DataReceived += ML808_GX_DataReceived;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ML808_GX_DataReceived(object d, SerialDataReceivedEventArgs e)
         {
             try {
@@ -92,7 +88,6 @@ namespace IxroNix.Communication.DisController
                 Console.WriteLine(ex.ToString());
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string FormatCommand(string Command)
         {
             // The checksum is the two's complement of the byte sum over the length field plus
@@ -111,7 +106,6 @@ namespace IxroNix.Communication.DisController
             result = StrLength + Command + Checksum.ToString("X2").PadLeft(2, '0');
             return "\x02" + result + "\x03";
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool AckSum()
         {
             if (Ack_Byte.Length == 0)
@@ -127,7 +121,6 @@ namespace IxroNix.Communication.DisController
             // to a retry or timeout.
             return strByte == FormatCommand("A0");
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool EON()
         {
             // A one-byte buffer makes the receive handler accept the first incoming byte. The loop
@@ -153,7 +146,6 @@ namespace IxroNix.Communication.DisController
             Alarm = true;
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool Send(string Command)
         {
             // In simulation every command reports success without touching the port. Callers then
@@ -204,7 +196,6 @@ namespace IxroNix.Communication.DisController
                 }
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DI()
         {
             if (Send("DI") == true) {
@@ -216,7 +207,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SE()
         {
             if (Send("SE") == true) {
@@ -226,7 +216,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SS(int start, int end)
         {
             // Channels are numbered 0 to 399, and every method that takes a channel applies this
@@ -241,7 +230,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CH(int ch)
         {
             if (ch < 0 || ch > 399) return false;
@@ -253,7 +241,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool TT()
         {
             if (Send("TT") == true) {
@@ -263,7 +250,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool MT()
         {
             if (Send("MT") == true) {
@@ -273,7 +259,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool VO(VacType Type)
         {
             // The enum value is sent as one digit, which limits the command to enum values 0 to 9.
@@ -284,7 +269,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool VI(int VacTime, int Interval)
         {
             if (VacTime < 1 || VacTime > 4000) return false;
@@ -297,7 +281,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AI(AutoAccType Type)
         {
             // Switching to Normal or Press mode first sends Off through a recursive call, so the
@@ -313,7 +296,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AC(AutoAccFactor Factor, int Data)
         {
             if (Data < 1 || Data > 9999) return false;
@@ -326,7 +308,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DD(int ch, double OnDelay, double OffDelay) // OnDelay, OffDelay = 0.0000 ~ 9.9999
         {
             if (ch < 0 || ch > 399) return false;
@@ -342,7 +323,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool PH(int ch, double Press) // Press = 20.0 ~ 800.0
         {
             if (ch < 0 || ch > 399) return false;
@@ -357,7 +337,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DH(int ch, double Time) // Time = 0.01 ~ 9.999
         {
             if (ch < 0 || ch > 399) return false;
@@ -373,7 +352,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SC(int ch, double Press, double Time, double OnDelay, double OffDelay)
         {
             if (ch < 0 || ch > 399) return false;
@@ -393,7 +371,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GH(int start, int end, AutoAccState State, AutoAccMode Mode, AutoAccFactor AccFactorMode
             , double Time, int Count, int PotLife, TM_Mode TM_Mode)
         {
@@ -415,7 +392,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GD(int RecipeNum, int start, int end, AutoAccState State, AutoAccMode Mode, AutoAccFactor AccFactorMode
             , double Time, int Count, int PotLife, TM_Mode TM_Mode)
         {
@@ -438,7 +414,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GE(int RecipeNum)
         {
             if (RecipeNum < 1 || RecipeNum > 400) return false;
@@ -450,7 +425,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GR()
         {
             if (Send(string.Format("GR")) == true) {
@@ -460,7 +434,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CD()
         {
             if (Send(string.Format("CD")) == true) {
@@ -470,7 +443,6 @@ namespace IxroNix.Communication.DisController
 
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AH()
         {
             // The read-back after AH holds the same lock as Send, so no other command's exchange

@@ -5,7 +5,6 @@ using IxroNix.Data;
 using System;
 using System.Drawing.Drawing2D;
 using System.IO.Ports;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -26,7 +25,6 @@ namespace IxroNix.Communication.Meter
 
         public PlcBase<int> CircleBase;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SyncPortSettings()
         {
             // Several meter classes can share one ModbusRTU, so each re-applies its own line
@@ -56,7 +54,6 @@ namespace IxroNix.Communication.Meter
 
         public delegate void EncoderUpdateEventHandler(int No);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public BrtEncoderModbus(ModbusRTU Master, ushort Count, string ProcessName, string MemName, IxroNix.Data.PLC.ShareMemoryType ShareType = IxroNix.Data.PLC.ShareMemoryType.UserShareMemory, int BaudRate = 9600, int DataBits = 8, StopBits StopBits = System.IO.Ports.StopBits.One, Parity Parity = Parity.None)
         {
             // Two ints per encoder in shared memory: slot 2n holds Circle and slot 2n+1 holds
@@ -81,7 +78,6 @@ namespace IxroNix.Communication.Meter
             this.Master.Time.Tick += Time_Tick;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Time_Tick(string Key, int Time)
         {
             if (Master.IsOpen)
@@ -113,7 +109,6 @@ namespace IxroNix.Communication.Meter
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int ReadEncoderValue1(ushort EncoderNo)
         {
             // On a closed port, an empty reply or any exception, the last stored Value is
@@ -141,7 +136,6 @@ namespace IxroNix.Communication.Meter
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int ReadEncoderValue2(ushort EncoderNo)
         {
             int result = 0;
@@ -164,7 +158,6 @@ namespace IxroNix.Communication.Meter
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool WriteEncoderZero(ushort EncoderNo)
         {
             try
@@ -211,7 +204,6 @@ namespace IxroNix.Communication.Meter
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool WriteEncoderDirectiono(ushort EncoderNo, Dir Dir)
         {
             try
@@ -251,12 +243,10 @@ namespace IxroNix.Communication.Meter
 
             public unsafe int Value
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return Master.CircleBase.Bit_Base[Num * 2 + 1];
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     // Each change is written to the shared-memory file immediately; the equality
@@ -271,12 +261,10 @@ namespace IxroNix.Communication.Meter
 
             public unsafe int Circle
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return Master.CircleBase.Bit_Base[Num * 2];
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     if (Circle != value)
@@ -287,25 +275,21 @@ namespace IxroNix.Communication.Meter
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public int GetValue()
             {
                 return Master.ReadEncoderValue1(Num);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetZero()
             {
                 Master.WriteEncoderZero(Num);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetDir(Dir Dir)
             {
                 Master.WriteEncoderDirectiono(Num, Dir);
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public Encode(BrtEncoderModbus Master, ushort Num)
             {
                 this.Num = Num;
@@ -316,7 +300,6 @@ namespace IxroNix.Communication.Meter
                 PPR = 1024;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public double ToUnit()
             {
                 // Revolutions times Diameter. With 3172 pulses, PPR 1024 and Diameter 20.0, this
@@ -324,7 +307,6 @@ namespace IxroNix.Communication.Meter
                 return (double)ToPls() / (double)(int)PPR * Diameter;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public int ToPls()
             {
                 // Total pulses from the revolution count and the position within the revolution.

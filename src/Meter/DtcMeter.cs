@@ -1,7 +1,6 @@
 using IxroNix.Communication.Modbus;
 using IxroNix.Control;
 using System.IO.Ports;
-using System.Runtime.CompilerServices;
 
 namespace IxroNix.Communication.Meter
 {
@@ -126,7 +125,6 @@ namespace IxroNix.Communication.Meter
             _0_50ma = 17
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SyncPortSettings()
         {
             // Another device class on the same ModbusRTU may have changed the line settings, so
@@ -156,7 +154,6 @@ namespace IxroNix.Communication.Meter
         /// The defaults match 9600 baud, 8 data bits, one stop bit and no parity, as given by the
         /// field initialisers.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DtcMeter(ModbusRTU Master, int BaudRate = 9600, int DataBits = 8, StopBits StopBits = System.IO.Ports.StopBits.One, Parity Parity = Parity.None)
         {
             this.Master = Master;

@@ -1,6 +1,5 @@
 using IxroNix.Communication.Modbus;
 using System.IO.Ports;
-using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace IxroNix.Communication.Meter
@@ -17,7 +16,6 @@ namespace IxroNix.Communication.Meter
         public StopBits StopBits = System.IO.Ports.StopBits.One;
         public Parity Parity = System.IO.Ports.Parity.None;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SyncPortSettings()
         {
             lock (Master.Lock)
@@ -41,7 +39,6 @@ namespace IxroNix.Communication.Meter
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UV_Meter(ModbusRTU Master, int BaudRate = 9600, int DataBits = 8, StopBits StopBits = System.IO.Ports.StopBits.One, Parity Parity = Parity.None)
         {
             this.Master = Master;
@@ -52,7 +49,6 @@ namespace IxroNix.Communication.Meter
         }
 
         /// <param name="Addr">仪表地址 1字节</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public short UV_HandConnectedOpen(byte Addr)
         {
             // The settings are synced under the port lock, so no other caller can change them
@@ -128,7 +124,6 @@ namespace IxroNix.Communication.Meter
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public short UV_SetLevelModeVlave(byte Addr, byte ChNum, byte Valve)
         {
             lock (Master.Lock)
@@ -192,7 +187,6 @@ namespace IxroNix.Communication.Meter
         }
 
         /// <param name="Addr">设备地址 1字节</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public short UVCheck_Start(byte Addr)
         {
             lock (Master.Lock)
@@ -259,7 +253,6 @@ namespace IxroNix.Communication.Meter
         }
 
         /// <param name="Addr">设备地址 1字节</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int UVCheck_Stop(byte Addr, ref int EnergyValue)
         {
             lock (Master.Lock)

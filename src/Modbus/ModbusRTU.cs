@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 namespace IxroNix.Communication.Modbus;
@@ -37,7 +36,6 @@ public partial class ModbusRTU : SerialPort
 
 	public object Lock = new object();
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ModbusRTU(string portName)
 		: base(portName, 9600, Parity.None, 8, StopBits.One)
 	{
@@ -51,7 +49,6 @@ public partial class ModbusRTU : SerialPort
 		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ModbusRTU(string portName, int baudRate)
 		: base(portName, baudRate, Parity.None, 8, StopBits.One)
 	{
@@ -65,7 +62,6 @@ public partial class ModbusRTU : SerialPort
 		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ModbusRTU(string portName, int baudRate, Parity parity)
 		: base(portName, baudRate, parity, 8, StopBits.One)
 	{
@@ -79,7 +75,6 @@ public partial class ModbusRTU : SerialPort
 		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ModbusRTU(string portName, int baudRate, Parity parity, int dataBits)
 		: base(portName, baudRate, parity, dataBits, StopBits.One)
 	{
@@ -93,7 +88,6 @@ public partial class ModbusRTU : SerialPort
 		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ModbusRTU(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits)
 		: base(portName, baudRate, parity, dataBits, stopBits)
 	{
@@ -107,7 +101,6 @@ public partial class ModbusRTU : SerialPort
 		Time = new PLC_Timer(ArINp1rN63qU7o9vlH.PQ6olKnVRt28EhGOPJ.pqACblLvBu(2740), 1);
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void ModbusOpen()
 	{
 		try
@@ -133,7 +126,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SendDataMethod(byte[] data)
 	{
 		if (!base.IsOpen)
@@ -153,7 +145,6 @@ public partial class ModbusRTU : SerialPort
 		Thread.Sleep(5);
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private bool IsMatchingResponse(byte[] request, byte[] response)
 	{
 		// Only the slave address and the function code are compared. A Modbus exception reply sets
@@ -169,7 +160,6 @@ public partial class ModbusRTU : SerialPort
 		return true;
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public BitArray ReadCoils(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
 	{
 		lock (Lock)
@@ -221,7 +211,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public BitArray ReadInputs(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
 	{
 		lock (Lock)
@@ -264,7 +253,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ushort[] ReadInputRegisters(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
 	{
 		lock (Lock)
@@ -311,7 +299,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ushort[] ReadHoldingRegisters(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
 	{
 		lock (Lock)
@@ -354,7 +341,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool WriteSingleCoil(byte slaveAddress, ushort startAddress, bool value)
 	{
 		lock (Lock)
@@ -398,7 +384,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool WriteMultipleCoils(byte slaveAddress, ushort startAddress, bool[] data)
 	{
 		lock (Lock)
@@ -438,7 +423,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool WriteSingleRegister(byte slaveAddress, ushort startAddress, ushort value)
 	{
 		lock (Lock)
@@ -478,7 +462,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool WriteMultipleRegisters(byte slaveAddress, ushort startAddress, ushort[] data)
 	{
 		lock (Lock)
@@ -518,13 +501,11 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte[] BuildReadRequest(byte slaveAddress, ReadFunctionCode functionCode, ushort startAddress, ushort numberOfPoints)
 	{
 		return BuildReadFrame(slaveAddress, functionCode, startAddress, numberOfPoints);
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte[] BuildWriteRequest(byte slaveAddress, WriteFunctionCode functionCode, ushort startAddress, object value)
 	{
 		switch (functionCode)
@@ -542,7 +523,6 @@ public partial class ModbusRTU : SerialPort
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte[] BuildReadFrame(byte slaveAddress, ReadFunctionCode functionCode, ushort startAddress, ushort numberOfPoints)
 	{
 		List<byte> list = new List<byte>
@@ -567,7 +547,6 @@ public partial class ModbusRTU : SerialPort
 		return list.ToArray();
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte[] BuildWriteSingleCoil(byte slaveAddress, ushort startAddress, bool value)
 	{
 		List<byte> list = new List<byte>
@@ -588,7 +567,6 @@ public partial class ModbusRTU : SerialPort
 		return list.ToArray().Concat(CRC16(list)).ToArray();
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte[] BuildWriteSingleRegister(byte slaveAddress, ushort startAddress, ushort value)
 	{
 		byte b = slaveAddress;
@@ -605,7 +583,6 @@ public partial class ModbusRTU : SerialPort
 		return collection.Concat(CRC16(collection)).ToArray();
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte[] BuildWriteMultipleCoils(byte slaveAddress, ushort startAddress, IEnumerable<bool> values)
 	{
 		List<byte> list = new List<byte>
@@ -646,7 +623,6 @@ public partial class ModbusRTU : SerialPort
 		return list.ToArray().Concat(CRC16(list).ToArray()).ToArray();
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte[] BuildWriteMultipleRegisters(byte slaveAddress, ushort startAddress, IEnumerable<ushort> values)
 	{
 		List<byte> list = new List<byte>
@@ -681,7 +657,6 @@ public partial class ModbusRTU : SerialPort
 		return list.ToArray().Concat(CRC16(list).ToArray()).ToArray();
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static byte PackBits(IEnumerable<bool> bits)
 	{
 		// The first value goes to bit 0, as Modbus coil packing requires. Unused high bits stay 0.
@@ -698,7 +673,6 @@ public partial class ModbusRTU : SerialPort
 		return b;
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static BitArray ParseBits(byte[] response)
 	{
 		// The byte count at index 2 limits the data read. BitArray maps the bits least significant
@@ -706,7 +680,6 @@ public partial class ModbusRTU : SerialPort
 		return new BitArray(response.Skip(3).Take(Convert.ToInt32(response[2])).ToArray());
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private static List<ushort> ParseRegisters(byte[] response)
 	{
 		List<ushort> list = new List<ushort>();
@@ -725,7 +698,6 @@ public partial class ModbusRTU : SerialPort
 		return list;
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static byte[] CRC16(byte[] data)
 	{
 		// This is the Modbus CRC-16: initial value 0xFFFF and reflected polynomial 0xA001. On a
@@ -754,7 +726,6 @@ public partial class ModbusRTU : SerialPort
 		return new byte[2];
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public static byte[] CRC16(List<byte> data)
 	{
 		int count = data.Count;

@@ -1,6 +1,5 @@
 using IxroNix.Communication.Modbus;
 using System.IO.Ports;
-using System.Runtime.CompilerServices;
 namespace IxroNix.Communication.Motor;
 
 public class A6_ABS
@@ -23,14 +22,12 @@ public class A6_ABS
 
 	public bool Alm
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
 			return Master.Alarm;
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	public A6_ABS(ModbusRTU Master, int Bit = 23, int BaudRate = 9600, int DataBits = 8, StopBits StopBits = StopBits.One, Parity Parity = Parity.Even)
 	{
 		XoB4I3bKEkj1JteqvZ.okyGxZX5UFafZ6h7U1.QbdevVdzZxHbh();
@@ -42,7 +39,6 @@ public class A6_ABS
 		this.Parity = Parity;
 	}
 
-	[MethodImpl(MethodImplOptions.NoInlining)]
 	private void ApplySerialSettings()
 	{
 		// Holding the port lock keeps a settings change from landing in the middle of another

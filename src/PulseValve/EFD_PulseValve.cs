@@ -3,7 +3,6 @@ using System;
 using System.Diagnostics;
 using System.IO.Ports;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -164,7 +163,6 @@ namespace IxroNix.Communication.PulseValve
         /// <summary>
         /// Default timing: a 2 ms initial wait, up to 500 polls, and a single attempt.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public EFD_PulseValve()
         {
             Delay = 2;
@@ -177,7 +175,6 @@ namespace IxroNix.Communication.PulseValve
         /// Runs on the SerialPort event thread, not the UI thread, and appends under ReceivedLock
         /// without taking lock(this).
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SerialPort_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             try
@@ -211,7 +208,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SerialPort_ErrorReceived(object sender, SerialErrorReceivedEventArgs e)
         {
             // Any driver-level error (framing, overrun, parity) marks communication as failed
@@ -224,7 +220,6 @@ namespace IxroNix.Communication.PulseValve
         /// 打开串口
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SerialPort_Open()
         {
 
@@ -272,7 +267,6 @@ namespace IxroNix.Communication.PulseValve
         /// <summary>
         /// 关闭串口
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SerialPort_Close()
         {
             try
@@ -295,7 +289,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         bool REC_Str(ref String s)
         {
             // Reply rule: the error marker is checked first and wins even when the success marker
@@ -343,7 +336,6 @@ namespace IxroNix.Communication.PulseValve
         /// 上电初始化
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean Init()
         {
             // The valve status is read first. Reading stops at the first failure, so heater fields
@@ -359,7 +351,6 @@ namespace IxroNix.Communication.PulseValve
         /// 读取阀状态
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean ReadyValveStatus()
         {
             /// 具体反馈参数查看说明书
@@ -532,7 +523,6 @@ namespace IxroNix.Communication.PulseValve
         /// 读取加热器状态
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean ReadyHeaterStatus()
         {
             /// 具体反馈参数查看说明书
@@ -636,7 +626,6 @@ namespace IxroNix.Communication.PulseValve
         /// 读取报警
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean ReadyAlarm(out String Alarm)
         {
             /// 具体反馈参数查看说明书
@@ -717,7 +706,6 @@ namespace IxroNix.Communication.PulseValve
         /// 设置阀模式
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetMode(ModeType Value)
         {
             /// 具体反馈参数查看说明书
@@ -809,7 +797,6 @@ namespace IxroNix.Communication.PulseValve
         /// 设置计数点胶次数
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetDispenseCount(UInt16 Value)
         {
             /// 具体反馈参数查看说明书
@@ -891,7 +878,6 @@ namespace IxroNix.Communication.PulseValve
         /// 阀开打开时间 单位 ms
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetON_Time(Double Value)
         {
             /// 具体反馈参数查看说明书
@@ -971,7 +957,6 @@ namespace IxroNix.Communication.PulseValve
         /// 阀开关闭时间 单位 ms
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetOFF_Time(Double Value)
         {
             /// 具体反馈参数查看说明书
@@ -1048,7 +1033,6 @@ namespace IxroNix.Communication.PulseValve
         /// 强制打开关闭阀
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean ValveON_OFF(Boolean Value)
         {
             /// 具体反馈参数查看说明书
@@ -1143,7 +1127,6 @@ namespace IxroNix.Communication.PulseValve
         /// 阀门电源开关
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean ValvePowerON_OFF(Boolean Value)
         {
             /// 具体反馈参数查看说明书
@@ -1235,7 +1218,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="Value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetHeaterMode(HeaterStatusType Value)
         {
             String Cmd;
@@ -1321,7 +1303,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="Value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetHeaterTem(Double Value)
         {
             String Cmd;
@@ -1400,7 +1381,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="Value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetStroke(UInt16 Value)
         {
             String Cmd;
@@ -1480,7 +1460,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="Value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetCloseVoltage(UInt16 Value)
         {
             String value1 = null;
@@ -1559,7 +1538,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="Value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetOpenRamp(UInt16 Value)
         {
             String Cmd;
@@ -1639,7 +1617,6 @@ namespace IxroNix.Communication.PulseValve
         /// </summary>
         /// <param name="Value"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean SetCloseRamp(UInt16 Value)
         {
             String Cmd;

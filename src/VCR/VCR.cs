@@ -30,7 +30,6 @@ namespace  IxroNix.Communication.VCR
         /// 构造函数
         /// </summary>
         /// <param name="NUM">串口号 COM + NUM</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public VCR(short NUM)
         {         
             //串口名称
@@ -60,7 +59,6 @@ namespace  IxroNix.Communication.VCR
         /// 打开串口函数
         /// </summary>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool SerialPort_Open()
         {
             try
@@ -85,7 +83,6 @@ namespace  IxroNix.Communication.VCR
         /// <summary>
         /// 关闭串口函数
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SerialPort_Close()
         {
 
@@ -108,7 +105,6 @@ namespace  IxroNix.Communication.VCR
         /// </summary>
         /// <param name="d"></param>
         /// <param name="e"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void port_DataReceived(object d, SerialDataReceivedEventArgs e)
         {
 
@@ -135,7 +131,6 @@ namespace  IxroNix.Communication.VCR
         /// <summary>
         /// 查询（手动）
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Send_MD()
         {
             byte[] data = new byte[3] { 0x16, 0x54, 0x0d};
@@ -152,7 +147,6 @@ namespace  IxroNix.Communication.VCR
         /// <summary>
         /// 查询（程序）
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Send()
         {
             byte[] data = new byte[] { 0x67, 0x0D};//g
@@ -171,7 +165,6 @@ namespace  IxroNix.Communication.VCR
         /// </summary>
         /// <param name="d"></param>
         /// <param name="e"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void port_ErrorReceived(object d, SerialErrorReceivedEventArgs e)
         {
             // Any line error raised by the port sets the alarm; it is cleared only by a later

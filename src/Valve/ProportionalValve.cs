@@ -60,7 +60,6 @@ namespace IxroNix.Communication.Valve
         /// 构造函数
         /// </summary>
         /// <param name="portName">串口名称</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ProportionalValve(string portName) : base(portName, 4800)
         {
             // Replies end with a carriage return; each constructor sets the same default settings
@@ -79,7 +78,6 @@ namespace IxroNix.Communication.Valve
         /// </summary>
         /// <param name="portName">串口名称</param>
         /// <param name="baudRate">波特率</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ProportionalValve(string portName, int baudRate) : base(portName, baudRate)
         {
             this.NewLine = "\r";
@@ -96,7 +94,6 @@ namespace IxroNix.Communication.Valve
         /// <param name="portName">串口名称</param>
         /// <param name="baudRate">波特率</param>
         /// <param name="parity">奇偶校验</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ProportionalValve(string portName, int baudRate, Parity parity) : base(portName, baudRate, parity)
         {
             this.NewLine = "\r";
@@ -114,7 +111,6 @@ namespace IxroNix.Communication.Valve
         /// <param name="baudRate">波特率</param>
         /// <param name="parity">奇偶校验</param>
         /// <param name="dataBits">数据位</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ProportionalValve(string portName, int baudRate, Parity parity, int dataBits) : base(portName, baudRate, parity, dataBits)
         {
             this.NewLine = "\r";
@@ -133,7 +129,6 @@ namespace IxroNix.Communication.Valve
         /// <param name="parity">奇偶校验</param>
         /// <param name="dataBits">数据位</param>
         /// <param name="stopBits">停止位</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ProportionalValve(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits) : base(portName, baudRate, parity, dataBits, stopBits)
         {
             this.NewLine = "\r";
@@ -149,7 +144,6 @@ namespace IxroNix.Communication.Valve
         /// </summary>
         /// <param name="d"></param>
         /// <param name="e"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void Port_DataReceived(object d, SerialDataReceivedEventArgs e)
         {
             try
@@ -185,7 +179,6 @@ namespace IxroNix.Communication.Valve
         /// 重置
         /// </summary>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool Reset()
         {
             
@@ -635,7 +628,6 @@ namespace IxroNix.Communication.Valve
         /// <param name="DataBits"></param>
         /// <param name="StopBits"></param>
         /// <param name="Parity"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ProportionalValveEPV(Modbus.ModbusRTU Master, int BaudRate = 9600, int DataBits = 8, System.IO.Ports.StopBits StopBits = System.IO.Ports.StopBits.One, System.IO.Ports.Parity Parity = System.IO.Ports.Parity.None)
         {
             this.Master = Master;
@@ -649,7 +641,6 @@ namespace IxroNix.Communication.Valve
         /// </summary>
         /// <param name="EPVID"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool ZeroSet( byte EPVID)
         {
             try
@@ -680,7 +671,6 @@ namespace IxroNix.Communication.Valve
         /// <param name="EPVID"></param>
         /// <param name="PressureValue"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool PressureSet( byte EPVID, ushort PressureValue)
         {
             try
@@ -706,7 +696,6 @@ namespace IxroNix.Communication.Valve
         /// </summary>
         /// <param name="EPVID"></param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ushort PressureGet(byte EPVID)
         {
             try

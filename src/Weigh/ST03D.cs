@@ -4,7 +4,6 @@ using IxroNix.Data;
 using System.Windows.Forms;
 using System.IO.Ports;
 using System.Threading;
-using System.Runtime.CompilerServices;
 using IxroNix.Communication.Modbus;
 
 namespace IxroNix.Communication.Weigh
@@ -100,7 +99,6 @@ namespace IxroNix.Communication.Weigh
         /// <summary>
         /// 消息队列处理
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void Message()
         {
             // Several devices share one Modbus master, so its port settings are compared and

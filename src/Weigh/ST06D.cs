@@ -118,7 +118,6 @@ namespace IxroNix.Communication.Weigh
         /// </summary>
         /// <param name="Index">序号</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool SetZero(byte slaveStation, ushort Index)
         {
             // When the port is closed nothing is sent and the call returns false.

@@ -24,7 +24,6 @@ namespace IxroNix.Communication.Weigh
         /// The port name is built from the number, so 3 gives "COM3"; the port settings are fixed
         /// at 9600 baud, 8 data bits, no parity and one stop bit.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WZA215(ushort Num)
         {         
             //串口名称
@@ -71,7 +70,6 @@ namespace IxroNix.Communication.Weigh
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void port_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             ASCIIEncoding Asiiencoding = new ASCIIEncoding();
@@ -119,7 +117,6 @@ namespace IxroNix.Communication.Weigh
         /// 打开串口函数
         /// </summary>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool SerialPort_Open()
         {
             try
@@ -144,7 +141,6 @@ namespace IxroNix.Communication.Weigh
         /// <summary>
         /// 关闭串口函数
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SerialPort_Close()
         {
 
@@ -165,7 +161,6 @@ namespace IxroNix.Communication.Weigh
         /// <summary>
         /// 测定
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Measurement()
         {
             
@@ -187,7 +182,6 @@ namespace IxroNix.Communication.Weigh
         /// <summary>
         /// 置零
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Zero()
         {
                 lock (this)//加锁   
