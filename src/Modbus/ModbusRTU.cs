@@ -11,8 +11,7 @@ namespace IxroNix.Communication.Modbus;
 public partial class ModbusRTU : SerialPort
 {
 	/// <summary>
-	/// The sleep in SendDataMethod uses the literal 5, not this constant, so changing this value
-	/// alone changes nothing.
+	/// The pause in SendDataMethod after a request is written, before the reply is polled.
 	/// </summary>
 	public const byte SlaveWaitMilliseconds = 5;
 
@@ -113,8 +112,8 @@ public partial class ModbusRTU : SerialPort
 			}
 			// Both timeouts are reapplied on every open, so blocking reads and writes fail after
 			// about one second.
-			ReadTimeout = 1000;
-			WriteTimeout = 1000;
+			ReadTimeout = DefaultTimeout;
+			WriteTimeout = DefaultTimeout;
 			Open();
 			Time.Start();
 		}
@@ -142,7 +141,7 @@ public partial class ModbusRTU : SerialPort
 		Write(data, 0, data.Length);
 		// This short pause after writing gives the slave time to start its reply before polling
 		// begins.
-		Thread.Sleep(5);
+		Thread.Sleep(SlaveWaitMilliseconds);
 	}
 
 	private bool IsMatchingResponse(byte[] request, byte[] response)
@@ -166,8 +165,8 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadCoils, startAddress, numberOfPoints);
-				SendDataMethod(array);
+				byte[] request = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadCoils, startAddress, numberOfPoints);
+				SendDataMethod(request);
 				// Up to 1000 polls with a 1 ms sleep each, so the wait is at least about one
 				// second before the alarm is raised.
 				for (int i = 0; i < 1000; i++)
@@ -177,15 +176,15 @@ public partial class ModbusRTU : SerialPort
 					// the loop waits for 5 bytes.
 					if (base.BytesToRead >= (numberOfPoints + 7) / 8 + 3)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (!IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (!IsMatchingResponse(request, response))
 						{
 							Alarm = true;
 							AlarmID = slaveAddress;
 							return new BitArray(0);
 						}
-						BitArray result = ParseBits(array2);
+						BitArray result = ParseBits(response);
 						// A successful reply clears the alarm. Any failure sets it with this
 						// slave's address, so the flag reflects only the latest transaction.
 						Alarm = false;
@@ -217,21 +216,21 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadInputs, startAddress, numberOfPoints);
-				SendDataMethod(array);
+				byte[] request = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadInputs, startAddress, numberOfPoints);
+				SendDataMethod(request);
 				for (int i = 0; i < 1000; i++)
 				{
 					if (base.BytesToRead >= (numberOfPoints + 7) / 8 + 3)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (!IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (!IsMatchingResponse(request, response))
 						{
 							Alarm = true;
 							AlarmID = slaveAddress;
 							return new BitArray(0);
 						}
-						BitArray result = ParseBits(array2);
+						BitArray result = ParseBits(response);
 						Alarm = false;
 						AlarmID = 0;
 						return result;
@@ -259,22 +258,22 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadInputRegisters, startAddress, numberOfPoints);
-				SendDataMethod(array);
+				byte[] request = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadInputRegisters, startAddress, numberOfPoints);
+				SendDataMethod(request);
 				for (int i = 0; i < 1000; i++)
 				{
 					// Two bytes per register plus the three header bytes, without the CRC. For
 					// example, 2 registers wait for 7 bytes.
 					if (base.BytesToRead >= numberOfPoints * 2 + 3)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (IsMatchingResponse(request, response))
 						{
-							List<ushort> list = ParseRegisters(array2);
+							List<ushort> registers = ParseRegisters(response);
 							Alarm = false;
 							AlarmID = 0;
-							return list.ToArray();
+							return registers.ToArray();
 						}
 						// A reply from another slave or another function ends the call at once as
 						// a failure. It does not keep waiting.
@@ -305,20 +304,20 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadHoldingRegisters, startAddress, numberOfPoints);
-				SendDataMethod(array);
+				byte[] request = BuildReadRequest(slaveAddress, ReadFunctionCode.ReadHoldingRegisters, startAddress, numberOfPoints);
+				SendDataMethod(request);
 				for (int i = 0; i < 1000; i++)
 				{
 					if (base.BytesToRead >= numberOfPoints * 2 + 3)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (IsMatchingResponse(request, response))
 						{
-							List<ushort> list = ParseRegisters(array2);
+							List<ushort> registers = ParseRegisters(response);
 							Alarm = false;
 							AlarmID = 0;
-							return list.ToArray();
+							return registers.ToArray();
 						}
 						Alarm = true;
 						AlarmID = slaveAddress;
@@ -347,17 +346,17 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildWriteSingleCoil(slaveAddress, startAddress, value);
-				SendDataMethod(array);
+				byte[] request = BuildWriteSingleCoil(slaveAddress, startAddress, value);
+				SendDataMethod(request);
 				for (int i = 0; i < 1000; i++)
 				{
 					// Only the address and function bytes are needed to match. The echoed rest of
 					// the reply and the CRC are not checked.
 					if (base.BytesToRead > 1)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (!IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (!IsMatchingResponse(request, response))
 						{
 							// A mismatching chunk has already been read and dropped. The continue
 							// skips the 1 ms sleep, but it still uses one of the 1000 attempts.
@@ -390,15 +389,15 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildWriteMultipleCoils(slaveAddress, startAddress, data);
-				SendDataMethod(array);
+				byte[] request = BuildWriteMultipleCoils(slaveAddress, startAddress, data);
+				SendDataMethod(request);
 				for (int i = 0; i < 1000; i++)
 				{
 					if (base.BytesToRead > 1)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (!IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (!IsMatchingResponse(request, response))
 						{
 							continue;
 						}
@@ -429,15 +428,15 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildWriteSingleRegister(slaveAddress, startAddress, value);
-				SendDataMethod(array);
+				byte[] request = BuildWriteSingleRegister(slaveAddress, startAddress, value);
+				SendDataMethod(request);
 				for (int i = 0; i < 1000; i++)
 				{
 					if (base.BytesToRead > 1)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (!IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (!IsMatchingResponse(request, response))
 						{
 							continue;
 						}
@@ -468,15 +467,15 @@ public partial class ModbusRTU : SerialPort
 		{
 			try
 			{
-				byte[] array = BuildWriteMultipleRegisters(slaveAddress, startAddress, data);
-				SendDataMethod(array);
+				byte[] request = BuildWriteMultipleRegisters(slaveAddress, startAddress, data);
+				SendDataMethod(request);
 				for (int i = 0; i < 1000; i++)
 				{
 					if (base.BytesToRead > 1)
 					{
-						byte[] array2 = new byte[base.BytesToRead];
-						Read(array2, 0, array2.Length);
-						if (!IsMatchingResponse(array, array2))
+						byte[] response = new byte[base.BytesToRead];
+						Read(response, 0, response.Length);
+						if (!IsMatchingResponse(request, response))
 						{
 							continue;
 						}
@@ -525,7 +524,7 @@ public partial class ModbusRTU : SerialPort
 
 	private static byte[] BuildReadFrame(byte slaveAddress, ReadFunctionCode functionCode, ushort startAddress, ushort numberOfPoints)
 	{
-		List<byte> list = new List<byte>
+		List<byte> frame = new List<byte>
 		{
 			slaveAddress,
 			(byte)functionCode
@@ -533,158 +532,156 @@ public partial class ModbusRTU : SerialPort
 		// Modbus sends multi-byte fields big-endian, so on little-endian hosts the bytes are
 		// reversed. For example, slave 1, function 3, start 0x0010, count 2 gives 01 03 00 10 00
 		// 02 followed by the CRC.
-		byte[] bytes = BitConverter.GetBytes(startAddress);
-		byte[] bytes2 = BitConverter.GetBytes(numberOfPoints);
+		byte[] address = BitConverter.GetBytes(startAddress);
+		byte[] quantity = BitConverter.GetBytes(numberOfPoints);
 		if (BitConverter.IsLittleEndian)
 		{
-			Array.Reverse(bytes);
-			Array.Reverse(bytes2);
+			Array.Reverse(address);
+			Array.Reverse(quantity);
 		}
-		list.AddRange(bytes);
-		list.AddRange(bytes2);
+		frame.AddRange(address);
+		frame.AddRange(quantity);
 		// The CRC covers every byte added before it, so it must be appended last.
-		list.AddRange(CRC16(list));
-		return list.ToArray();
+		frame.AddRange(CRC16(frame));
+		return frame.ToArray();
 	}
 
 	private static byte[] BuildWriteSingleCoil(byte slaveAddress, ushort startAddress, bool value)
 	{
-		List<byte> list = new List<byte>
+		List<byte> frame = new List<byte>
 		{
 			slaveAddress,
-			5
+			(byte)WriteFunctionCode.WriteSingleCoil
 		};
-		byte[] bytes = BitConverter.GetBytes(startAddress);
+		byte[] address = BitConverter.GetBytes(startAddress);
 		if (BitConverter.IsLittleEndian)
 		{
-			Array.Reverse(bytes);
+			Array.Reverse(address);
 		}
-		list.Add(bytes[0]);
-		list.Add(bytes[1]);
+		frame.Add(address[0]);
+		frame.Add(address[1]);
 		// Modbus encodes ON as FF 00 and OFF as 00 00.
-		list.Add((byte)(value ? byte.MaxValue : 0));
-		list.Add(0);
-		return list.ToArray().Concat(CRC16(list)).ToArray();
+		frame.Add((byte)(value ? byte.MaxValue : 0));
+		frame.Add(0);
+		return frame.ToArray().Concat(CRC16(frame)).ToArray();
 	}
 
 	private static byte[] BuildWriteSingleRegister(byte slaveAddress, ushort startAddress, ushort value)
 	{
-		byte b = slaveAddress;
-		byte b2 = 6;
-		byte[] bytes = BitConverter.GetBytes(startAddress);
-		byte[] bytes2 = BitConverter.GetBytes(value);
+		byte[] address = BitConverter.GetBytes(startAddress);
+		byte[] valueBytes = BitConverter.GetBytes(value);
 		if (BitConverter.IsLittleEndian)
 		{
-			Array.Reverse(bytes);
-			Array.Reverse(bytes2);
+			Array.Reverse(address);
+			Array.Reverse(valueBytes);
 		}
-		byte[] collection = new byte[2] { b, b2 };
-		collection = collection.Concat(bytes.Concat(bytes2).ToArray()).ToArray();
-		return collection.Concat(CRC16(collection)).ToArray();
+		byte[] frame = new byte[2] { slaveAddress, (byte)WriteFunctionCode.WriteSingleRegister };
+		frame = frame.Concat(address.Concat(valueBytes).ToArray()).ToArray();
+		return frame.Concat(CRC16(frame)).ToArray();
 	}
 
 	private static byte[] BuildWriteMultipleCoils(byte slaveAddress, ushort startAddress, IEnumerable<bool> values)
 	{
-		List<byte> list = new List<byte>
+		List<byte> frame = new List<byte>
 		{
 			slaveAddress,
-			15
+			(byte)WriteFunctionCode.WriteMultipleCoils
 		};
-		byte[] bytes = BitConverter.GetBytes(startAddress);
+		byte[] address = BitConverter.GetBytes(startAddress);
 		// Convert.ToInt16 throws if there are more than 32767 values.
-		byte[] bytes2 = BitConverter.GetBytes(Convert.ToInt16(values.Count()));
+		byte[] quantity = BitConverter.GetBytes(Convert.ToInt16(values.Count()));
 		if (BitConverter.IsLittleEndian)
 		{
-			Array.Reverse(bytes);
-			Array.Reverse(bytes2);
+			Array.Reverse(address);
+			Array.Reverse(quantity);
 		}
-		list.Add(bytes[0]);
-		list.Add(bytes[1]);
-		list.Add(bytes2[0]);
-		list.Add(bytes2[1]);
-		List<byte> list2 = new List<byte>();
+		frame.Add(address[0]);
+		frame.Add(address[1]);
+		frame.Add(quantity[0]);
+		frame.Add(quantity[1]);
+		List<byte> packed = new List<byte>();
 		// The coils are packed eight per byte, and the last byte holds the remainder. For example,
 		// 10 coils give 2 bytes, and the second byte carries 2 bits in its low positions.
 		for (int i = 0; i < values.Count(); i += 8)
 		{
-			List<bool> list3 = values.Skip(i).Take(8).ToList();
-			if (list3.Count != 8)
+			List<bool> bits = values.Skip(i).Take(8).ToList();
+			if (bits.Count != 8)
 			{
 				int count = values.Count() % 8;
-				list3 = values.Skip(i).Take(count).ToList();
+				bits = values.Skip(i).Take(count).ToList();
 			}
-			byte item = PackBits(list3);
-			list2.Add(item);
+			byte packedByte = PackBits(bits);
+			packed.Add(packedByte);
 		}
 		// The byte count field is one byte, so more than 255 packed bytes would wrap when cast.
-		byte item2 = (byte)list2.Count;
-		list.Add(item2);
-		list.AddRange(list2);
-		return list.ToArray().Concat(CRC16(list).ToArray()).ToArray();
+		byte byteCount = (byte)packed.Count;
+		frame.Add(byteCount);
+		frame.AddRange(packed);
+		return frame.ToArray().Concat(CRC16(frame).ToArray()).ToArray();
 	}
 
 	private static byte[] BuildWriteMultipleRegisters(byte slaveAddress, ushort startAddress, IEnumerable<ushort> values)
 	{
-		List<byte> list = new List<byte>
+		List<byte> frame = new List<byte>
 		{
 			slaveAddress,
-			16
+			(byte)WriteFunctionCode.WriteMultipleRegisters
 		};
-		byte[] bytes = BitConverter.GetBytes(startAddress);
-		byte[] bytes2 = BitConverter.GetBytes(Convert.ToInt16(values.Count()));
+		byte[] address = BitConverter.GetBytes(startAddress);
+		byte[] quantity = BitConverter.GetBytes(Convert.ToInt16(values.Count()));
 		if (BitConverter.IsLittleEndian)
 		{
-			Array.Reverse(bytes);
-			Array.Reverse(bytes2);
+			Array.Reverse(address);
+			Array.Reverse(quantity);
 		}
-		list.AddRange(bytes);
-		list.AddRange(bytes2);
-		List<byte> list2 = new List<byte>();
-		foreach (ushort item in values)
+		frame.AddRange(address);
+		frame.AddRange(quantity);
+		List<byte> data = new List<byte>();
+		foreach (ushort register in values)
 		{
-			byte[] bytes3 = BitConverter.GetBytes(item);
+			byte[] registerBytes = BitConverter.GetBytes(register);
 			if (BitConverter.IsLittleEndian)
 			{
-				Array.Reverse(bytes3);
+				Array.Reverse(registerBytes);
 			}
-			list2.AddRange(bytes3);
+			data.AddRange(registerBytes);
 		}
 		// Each register adds two bytes, so 3 registers give 6. Convert.ToByte throws above 255
 		// bytes.
-		byte item2 = Convert.ToByte(list2.Count);
-		list.Add(item2);
-		list.AddRange(list2);
-		return list.ToArray().Concat(CRC16(list).ToArray()).ToArray();
+		byte byteCount = Convert.ToByte(data.Count);
+		frame.Add(byteCount);
+		frame.AddRange(data);
+		return frame.ToArray().Concat(CRC16(frame).ToArray()).ToArray();
 	}
 
 	private static byte PackBits(IEnumerable<bool> bits)
 	{
 		// The first value goes to bit 0, as Modbus coil packing requires. Unused high bits stay 0.
-		byte b = 0;
-		int num = 0;
-		foreach (bool item in bits)
+		byte packed = 0;
+		int bit = 0;
+		foreach (bool value in bits)
 		{
-			if (item)
+			if (value)
 			{
-				b |= (byte)(1 << num);
+				packed |= (byte)(1 << bit);
 			}
-			num++;
+			bit++;
 		}
-		return b;
+		return packed;
 	}
 
 	private static BitArray ParseBits(byte[] response)
 	{
 		// The byte count at index 2 limits the data read. BitArray maps the bits least significant
 		// first, so bit i is coil start+i.
-		return new BitArray(response.Skip(3).Take(Convert.ToInt32(response[2])).ToArray());
+		return new BitArray(response.Skip(3).Take(response[2]).ToArray());
 	}
 
 	private static List<ushort> ParseRegisters(byte[] response)
 	{
-		List<ushort> list = new List<ushort>();
-		int num = Convert.ToInt32(response[2]);
-		for (int i = 3; i < num + 3; i += 2)
+		List<ushort> registers = new List<ushort>();
+		int byteCount = response[2];
+		for (int i = 3; i < byteCount + 3; i += 2)
 		{
 			// Each register arrives high byte first, so the pair is swapped before being read as a
 			// little-endian ushort. For example, 01 2C gives 300.
@@ -693,34 +690,33 @@ public partial class ModbusRTU : SerialPort
 				response[i + 1],
 				response[i]
 			};
-			list.Add(BitConverter.ToUInt16(value, 0));
+			registers.Add(BitConverter.ToUInt16(value, 0));
 		}
-		return list;
+		return registers;
 	}
 
 	public static byte[] CRC16(byte[] data)
 	{
 		// This is the Modbus CRC-16: initial value 0xFFFF and reflected polynomial 0xA001. On a
 		// little-endian host the low byte is placed first, as the frame requires.
-		int num = data.Length;
-		if (num > 0)
+		if (data.Length > 0)
 		{
-			ushort num2 = ushort.MaxValue;
-			for (int i = 0; i < num; i++)
+			ushort crc = ushort.MaxValue;
+			for (int i = 0; i < data.Length; i++)
 			{
-				num2 ^= data[i];
+				crc ^= data[i];
 				for (int j = 0; j < 8; j++)
 				{
-					num2 = (ushort)(((num2 & 1) != 0) ? ((uint)(num2 >> 1) ^ 0xA001u) : (uint)(num2 >> 1));
+					crc = (ushort)((crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1);
 				}
 			}
-			byte b = (byte)((num2 & 0xFF00) >> 8);
-			byte b2 = (byte)(num2 & 0xFF);
+			byte hi = (byte)((crc & 0xFF00) >> 8);
+			byte lo = (byte)(crc & 0xFF);
 			if (BitConverter.IsLittleEndian)
 			{
-				return new byte[2] { b2, b };
+				return new byte[2] { lo, hi };
 			}
-			return new byte[2] { b, b2 };
+			return new byte[2] { hi, lo };
 		}
 		// Empty input yields two zero bytes instead of a computed CRC.
 		return new byte[2];
@@ -728,25 +724,24 @@ public partial class ModbusRTU : SerialPort
 
 	public static byte[] CRC16(List<byte> data)
 	{
-		int count = data.Count;
-		if (count > 0)
+		if (data.Count > 0)
 		{
-			ushort num = ushort.MaxValue;
-			for (int i = 0; i < count; i++)
+			ushort crc = ushort.MaxValue;
+			for (int i = 0; i < data.Count; i++)
 			{
-				num ^= data[i];
+				crc ^= data[i];
 				for (int j = 0; j < 8; j++)
 				{
-					num = (ushort)(((num & 1) != 0) ? ((uint)(num >> 1) ^ 0xA001u) : (uint)(num >> 1));
+					crc = (ushort)((crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1);
 				}
 			}
-			byte b = (byte)((num & 0xFF00) >> 8);
-			byte b2 = (byte)(num & 0xFF);
+			byte hi = (byte)((crc & 0xFF00) >> 8);
+			byte lo = (byte)(crc & 0xFF);
 			if (BitConverter.IsLittleEndian)
 			{
-				return new byte[2] { b2, b };
+				return new byte[2] { lo, hi };
 			}
-			return new byte[2] { b, b2 };
+			return new byte[2] { hi, lo };
 		}
 		return new byte[2];
 	}
