@@ -121,10 +121,10 @@ namespace IxroNix.Communication.Meter
                     SyncPortSettings();
                     // Slave address is encoder number plus one, so encoder 0 answers at address 1;
                     // register 0 is read as the position.
-                    ushort[] array = Master.ReadHoldingRegisters((byte)(EncoderNo + 1), 0, 1);
-                    if (array != null && array.Length != 0)
+                    ushort[] registers = Master.ReadHoldingRegisters((byte)(EncoderNo + 1), 0, 1);
+                    if (registers != null && registers.Length != 0)
                     {
-                        result = array[0];
+                        result = registers[0];
                     }
                 }
                 Thread.Sleep(1);
@@ -167,15 +167,15 @@ namespace IxroNix.Communication.Meter
                     SyncPortSettings();
                     // Register 8 receives 1 to zero the encoder; the one-second wait before
                     // reading back gives the device time to apply it.
-                    bool flag = Master.WriteSingleRegister((byte)(EncoderNo + 1), 8, 1);
-                    if (flag)
+                    bool zeroed = Master.WriteSingleRegister((byte)(EncoderNo + 1), 8, 1);
+                    if (zeroed)
                     {
                         Thread.Sleep(1000);
-                        ushort[] array = Master.ReadHoldingRegisters((byte)(EncoderNo + 1), 0, 1);
-                        ushort num = 0;
-                        if (array != null && array.Length != 0)
+                        ushort[] registers = Master.ReadHoldingRegisters((byte)(EncoderNo + 1), 0, 1);
+                        ushort position = 0;
+                        if (registers != null && registers.Length != 0)
                         {
-                            num = array[0];
+                            position = registers[0];
                         }
                         else
                         {
@@ -185,7 +185,7 @@ namespace IxroNix.Communication.Meter
                         // zero point is just ahead, so Circle is set to -1 to keep ToPls near
                         // zero. With PPR 1024 and a reading of 1020, ToPls gives -1024 + 1020 =
                         // -4.
-                        if (num > EncodeValue[EncoderNo].PPR / 2)
+                        if (position > EncodeValue[EncoderNo].PPR / 2)
                         {
                             EncodeValue[EncoderNo].Circle = -1;
                         }
@@ -194,7 +194,7 @@ namespace IxroNix.Communication.Meter
                             EncodeValue[EncoderNo].Circle = 0;
                         }
                     }
-                    return flag;
+                    return zeroed;
                 }
                 return false;
             }
@@ -304,14 +304,14 @@ namespace IxroNix.Communication.Meter
             {
                 // Revolutions times Diameter. With 3172 pulses, PPR 1024 and Diameter 20.0, this
                 // gives about 61.95.
-                return (double)ToPls() / (double)(int)PPR * Diameter;
+                return (double)ToPls() / PPR * Diameter;
             }
 
             public int ToPls()
             {
                 // Total pulses from the revolution count and the position within the revolution.
                 // With Circle 3, PPR 1024 and Value 100, this gives 3172.
-                return Circle * PPR + (int)Value;
+                return Circle * PPR + Value;
             }
         }
     }

@@ -99,13 +99,13 @@ namespace IxroNix.Communication.Meter
                     {
                         // Whatever has arrived is read in one go; a frame that has not fully
                         // arrived shows up as too short and returns -3.
-                        byte[] array = new byte[Master.BytesToRead];
-                        Master.Read(array, 0, array.Length);
-                        if (array.Length > 9)
+                        byte[] reply = new byte[Master.BytesToRead];
+                        Master.Read(reply, 0, reply.Length);
+                        if (reply.Length > 9)
                         {
                             // Returns byte 7 of the reply as the status. The codes -1, -2 and -3
                             // mean port closed, no reply and short reply.
-                            return array[7];
+                            return reply[7];
                         }
                         else
                         {
@@ -163,11 +163,11 @@ namespace IxroNix.Communication.Meter
                 {
                     if (Master.BytesToRead > 0)
                     {
-                        byte[] array = new byte[Master.BytesToRead];
-                        Master.Read(array, 0, array.Length);
-                        if (array.Length > 9)
+                        byte[] reply = new byte[Master.BytesToRead];
+                        Master.Read(reply, 0, reply.Length);
+                        if (reply.Length > 9)
                         {
-                            return array[7];
+                            return reply[7];
                         }
                         else
                         {
@@ -228,12 +228,12 @@ namespace IxroNix.Communication.Meter
                 {
                     if (Master.BytesToRead > 0)
                     {
-                        byte[] array = new byte[Master.BytesToRead];
-                        Master.Read(array, 0, array.Length);
+                        byte[] reply = new byte[Master.BytesToRead];
+                        Master.Read(reply, 0, reply.Length);
                         // A reply needs at least 12 bytes; byte 9 holds the status.
-                        if (array.Length > 11)
+                        if (reply.Length > 11)
                         {
-                            return array[9];
+                            return reply[9];
                         }
                         else
                         {
@@ -292,24 +292,24 @@ namespace IxroNix.Communication.Meter
                 {
                     if (Master.BytesToRead > 0)
                     {
-                        byte[] array = new byte[Master.BytesToRead];
-                        Master.Read(array, 0, array.Length);
-                        if (array.Length > 11)
+                        byte[] reply = new byte[Master.BytesToRead];
+                        Master.Read(reply, 0, reply.Length);
+                        if (reply.Length > 11)
                         {
                             // Bytes 6, 7 and 8 are split into six nibbles, most significant first,
                             // and recombined as base-16 digits. Bytes 0x12 0x34 0x56 give
                             // 0x123456, which is 1193046.
-                            byte[] array2 = new byte[6];
-                            array2[5] = (byte)(array[6] / 16);
-                            array2[4] = (byte)(array[6] % 16);
-                            array2[3] = (byte)(array[7] / 16);
-                            array2[2] = (byte)(array[7] % 16);
-                            array2[1] = (byte)(array[8] / 16);
-                            array2[0] = (byte)(array[8] % 16);
+                            byte[] digits = new byte[6];
+                            digits[5] = (byte)(reply[6] / 16);
+                            digits[4] = (byte)(reply[6] % 16);
+                            digits[3] = (byte)(reply[7] / 16);
+                            digits[2] = (byte)(reply[7] % 16);
+                            digits[1] = (byte)(reply[8] / 16);
+                            digits[0] = (byte)(reply[8] % 16);
                             // EnergyValue is assigned only when a full reply arrives; on any
                             // negative return the caller's value is left unchanged.
-                            EnergyValue = array2[5] * 1048576 + array2[4] * 65536 + array2[3] * 4096 + array2[2] * 256 + array2[1] * 16 + array2[0];
-                            return array[9];
+                            EnergyValue = digits[5] * 1048576 + digits[4] * 65536 + digits[3] * 4096 + digits[2] * 256 + digits[1] * 16 + digits[0];
+                            return reply[9];
                         }
                         else
                         {
