@@ -224,7 +224,7 @@ namespace IxroNix.Communication.Control
             0,
             0,
             0});
-            this.numericCloseVoltage.ValueChanged += new System.EventHandler(this.vacuum_num_ValueChanged);
+            this.numericCloseVoltage.ValueChanged += new System.EventHandler(this.numericCloseVoltage_ValueChanged);
             // 
             // numericStroke
             // 
@@ -301,7 +301,7 @@ namespace IxroNix.Communication.Control
             0,
             0,
             65536});
-            this.numericCloseRamp.ValueChanged += new System.EventHandler(this.kai_stroke_ValueChanged);
+            this.numericCloseRamp.ValueChanged += new System.EventHandler(this.numericCloseRamp_ValueChanged);
             // 
             // numericOpenRamp
             // 
@@ -340,7 +340,7 @@ namespace IxroNix.Communication.Control
             0,
             0,
             65536});
-            this.numericOpenRamp.ValueChanged += new System.EventHandler(this.pulse_width_ValueChanged);
+            this.numericOpenRamp.ValueChanged += new System.EventHandler(this.numericOpenRamp_ValueChanged);
             // 
             // labelCloseRamp
             // 
@@ -586,7 +586,7 @@ namespace IxroNix.Communication.Control
             this.radioButtonTimed.TabStop = true;
             this.radioButtonTimed.UserClass = IxroNix.Data.PLC.UserClass.Operator;
             this.radioButtonTimed.UseVisualStyleBackColor = true;
-            this.radioButtonTimed.MouseClick += new System.Windows.Forms.MouseEventHandler(this.oh_radioButtonOneShot_CheckedChanged);
+            this.radioButtonTimed.MouseClick += new System.Windows.Forms.MouseEventHandler(this.radioButtonTimed_MouseClick);
             // 
             // labelOffTime
             // 
@@ -654,7 +654,7 @@ namespace IxroNix.Communication.Control
             this.radioButtonContinuous.TabStop = true;
             this.radioButtonContinuous.UserClass = IxroNix.Data.PLC.UserClass.Operator;
             this.radioButtonContinuous.UseVisualStyleBackColor = true;
-            this.radioButtonContinuous.MouseClick += new System.Windows.Forms.MouseEventHandler(this.radioButtonOpen_CheckedChanged);
+            this.radioButtonContinuous.MouseClick += new System.Windows.Forms.MouseEventHandler(this.radioButtonContinuous_MouseClick);
             // 
             // radioButtonPurge
             // 
@@ -673,7 +673,7 @@ namespace IxroNix.Communication.Control
             this.radioButtonPurge.TabStop = true;
             this.radioButtonPurge.UserClass = IxroNix.Data.PLC.UserClass.Operator;
             this.radioButtonPurge.UseVisualStyleBackColor = true;
-            this.radioButtonPurge.MouseClick += new System.Windows.Forms.MouseEventHandler(this.radioButtonPurge_CheckedChanged);
+            this.radioButtonPurge.MouseClick += new System.Windows.Forms.MouseEventHandler(this.radioButtonPurge_MouseClick);
             // 
             // buttonValve
             // 
@@ -707,7 +707,7 @@ namespace IxroNix.Communication.Control
             this.buttonValve.TabStop = false;
             this.buttonValve.UserClass = IxroNix.Data.PLC.UserClass.Operator;
             this.buttonValve.UseVisualStyleBackColor = false;
-            this.buttonValve.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonValve_MouseClick);
+            this.buttonValve.MouseDown += new System.Windows.Forms.MouseEventHandler(this.buttonValve_MouseDown);
             this.buttonValve.MouseUp += new System.Windows.Forms.MouseEventHandler(this.buttonValve_MouseUp);
             // 
             // buttonPower
@@ -854,7 +854,7 @@ namespace IxroNix.Communication.Control
             this.numericOnTime.Name = "numericOnTime";
             this.numericOnTime.TabStop = false;
             this.numericOnTime.UserClass = IxroNix.Data.PLC.UserClass.Engineer;
-            this.numericOnTime.ValueChanged += new System.EventHandler(this.ono_time_ValueChanged);
+            this.numericOnTime.ValueChanged += new System.EventHandler(this.numericOnTime_ValueChanged);
             // 
             // Timer1
             // 

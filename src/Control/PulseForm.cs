@@ -63,7 +63,7 @@ namespace IxroNix.Communication.Control
             PaintPicture(pictureBox1.Width, pictureBox1.Height, e.Graphics);
         }
 
-        void ono_time_ValueChanged(object sender, EventArgs e)
+        void numericOnTime_ValueChanged(object sender, EventArgs e)
         {
             if (Init)
                 if (Valve.SetON_Time(Convert.ToDouble(numericOnTime.Value)))
@@ -84,7 +84,7 @@ namespace IxroNix.Communication.Control
 
         }
 
-        void buttonValve_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
+        void buttonValve_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             // Wired to MouseDown: the valve opens while the button is held and closes on MouseUp.
             // The flag and colour are set here at once, so the button does not wait for the next
@@ -120,7 +120,7 @@ namespace IxroNix.Communication.Control
         /// Wired to MouseClick with AutoCheck off, so the check marks change only when the next
         /// status read reports the mode.
         /// </summary>
-        void oh_radioButtonOneShot_CheckedChanged(object sender, System.Windows.Forms.MouseEventArgs e)
+        void radioButtonTimed_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (Init)
             {
@@ -131,7 +131,7 @@ namespace IxroNix.Communication.Control
             }
         }
 
-        void radioButtonOpen_CheckedChanged(object sender, System.Windows.Forms.MouseEventArgs e)
+        void radioButtonContinuous_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (Init)
             {
@@ -142,7 +142,7 @@ namespace IxroNix.Communication.Control
             }
         }
 
-        void radioButtonPurge_CheckedChanged(object sender, System.Windows.Forms.MouseEventArgs e)
+        void radioButtonPurge_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (Init)
             {
@@ -214,7 +214,7 @@ namespace IxroNix.Communication.Control
             }
         }
 
-        void vacuum_num_ValueChanged(object sender, EventArgs e)
+        void numericCloseVoltage_ValueChanged(object sender, EventArgs e)
         {
             if (Init)
                 if (Valve.SetCloseVoltage(Convert.ToUInt16(numericCloseVoltage.Value)))
@@ -232,7 +232,7 @@ namespace IxroNix.Communication.Control
                 }
         }
 
-        void pulse_width_ValueChanged(object sender, EventArgs e)
+        void numericOpenRamp_ValueChanged(object sender, EventArgs e)
         {
             if (Init)
                 if (Valve.SetOpenRamp(Convert.ToUInt16(numericOpenRamp.Value * 1000)))
@@ -241,7 +241,7 @@ namespace IxroNix.Communication.Control
                 }
         }
 
-        void kai_stroke_ValueChanged(object sender, EventArgs e)
+        void numericCloseRamp_ValueChanged(object sender, EventArgs e)
         {
             if (Init)
                 if (Valve.SetCloseRamp(Convert.ToUInt16(numericCloseRamp.Value * 1000)))

@@ -89,17 +89,16 @@ namespace IxroNix.Communication.Control
         {
 
             this.VermesValve = VermesValve;
-            // Each input is pointed at the controller address of its valve register; the casts
-            // narrow the valve's address values to the int that Addr takes.
-            Rising.Addr = (int)VermesValve.U_Rising.Addr;
-            OpenTime.Addr = (int)VermesValve.U_OpenTime.Addr;
-            Falling.Addr = (int)VermesValve.U_Falling.Addr;
-            NeedleLift.Addr = (int)VermesValve.U_NeedleLift.Addr;
-            NumberofPulses.Addr = (int)VermesValve.U_NumberofPulses.Addr;
-            Delay.Addr = (int)VermesValve.U_Delay.Addr;
-            HotTemperature.Addr = (int)VermesValve.S_HotTemperature.Addr;
-            ActTemperature.Addr = (int)VermesValve.S_ActTemperature.Addr;
-            Cycles.Addr = (int)VermesValve.D_Cycles.Addr;
+            // Each input is pointed at the controller address of its valve register.
+            Rising.Addr = VermesValve.U_Rising.Addr;
+            OpenTime.Addr = VermesValve.U_OpenTime.Addr;
+            Falling.Addr = VermesValve.U_Falling.Addr;
+            NeedleLift.Addr = VermesValve.U_NeedleLift.Addr;
+            NumberofPulses.Addr = VermesValve.U_NumberofPulses.Addr;
+            Delay.Addr = VermesValve.U_Delay.Addr;
+            HotTemperature.Addr = VermesValve.S_HotTemperature.Addr;
+            ActTemperature.Addr = VermesValve.S_ActTemperature.Addr;
+            Cycles.Addr = VermesValve.D_Cycles.Addr;
 
             // Runs ShowValue2Show whenever the valve reports a parameter change. Init wires a new
             // handler on every call, so calling it twice makes each change run the update twice.
