@@ -313,13 +313,13 @@ namespace IxroNix.Communication.Control
                         break;
                 }
 
-                double b = Valve.Temperature;
+                double temperature = Valve.Temperature;
                 double nozzle = Valve.StackTemperature;
 
 
                 if ((decimal)Valve.TemperatureSV >= numericTemperatureSV.Minimum && (decimal)Valve.TemperatureSV <= numericTemperatureSV.Maximum)
                     numericTemperatureSV.Value = (decimal)Valve.TemperatureSV;
-                textBoxTemperature.Text = b.ToString(EFD_PulseValve.NumberDecimal);
+                textBoxTemperature.Text = temperature.ToString(EFD_PulseValve.NumberDecimal);
                 textBoxStackTemperature.Text = nozzle.ToString(EFD_PulseValve.NumberDecimal);
 
                 // Every parameter control is enabled only while the valve is powered.
@@ -528,7 +528,7 @@ namespace IxroNix.Communication.Control
                 g.DrawString("关闭时间:" + Valve.OFF_Time.ToString(EFD_PulseValve.NumberDecimal) + "S。", pictureFont, myBrush, MyP);
             }
 
-            myPointf[0].X = (float)(20);
+            myPointf[0].X = 20;
             myPointf[0].Y = pictureBox1.Height - 20 - Valve.Stroke / 100f * (pictureBox1.Height - 40);
 
             myPointf[1].X = (float)(20 + (Valve.OpenRamp / (float)Valve.Cycle) * (pictureBox1.Width - 40));
