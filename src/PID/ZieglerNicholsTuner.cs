@@ -87,12 +87,12 @@ namespace IxroNix.Communication.PID
             }
 
             // 最終値
-            var startAmplity = _responseData[_responseData.Count - 1].output;
+            var finalValue = _responseData[_responseData.Count - 1].output;
 
             // 基準値
             var yBase = _responseData[0].output;
             // ゲイン計算
-            var startGain = (startAmplity - yBase) / 1.0;
+            var processGain = (finalValue - yBase) / 1.0;
 
             // 最大変化率の探索
             var maxInclination = 0.0;
@@ -120,10 +120,10 @@ namespace IxroNix.Communication.PID
                 return (1.0, 1.0, 0.1); // デフォルト値
             }
             // 変化率最大時点の変化量を最大変化率で割った値
-            var xTimeReach = (inclinationY - yBase) / maxInclination;
+            var timeConstant = (inclinationY - yBase) / maxInclination;
 
             // パラメータ計算（ジグラー・ニコルス方式）
-            var Kp = (1.2 * xTimeReach) / (startGain * deadTime);
+            var Kp = (1.2 * timeConstant) / (processGain * deadTime);
             // Integral and derivative are returned as times (2L, 0.5L), not gains. The caller
             // converts them.
             var Ki = 2 * deadTime;   // 積分時間 = 2L
@@ -140,15 +140,15 @@ namespace IxroNix.Communication.PID
         /// <param name="duration">試料時間（秒）</param>
         private (double Kp, double Ki, double Kd) PerformCriticalOscillationAnalysis(Func<double, double> systemModel, double initialOutput, double duration)
         {
-            var Kp = CalculateCriticalGain(systemModel, initialOutput, duration);
-            var ultimatePeriod = CalculateUltimatePeriod(systemModel, initialOutput, Kp, duration);
+            var criticalGain = CalculateCriticalGain(systemModel, initialOutput, duration);
+            var ultimatePeriod = CalculateUltimatePeriod(systemModel, initialOutput, criticalGain, duration);
 
             // ジグラー・ニコルス限界感度法パラメータ
-            var krl = 0.6 * Kp;
+            var Kp = 0.6 * criticalGain;
             var Ki = ultimatePeriod / 2;
             var Kd = ultimatePeriod / 8;
 
-            return (krl, Ki, Kd);
+            return (Kp, Ki, Kd);
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace IxroNix.Communication.PID
         private double CalculateUltimatePeriod(Func<double, double> systemModel, double initialOutput, double criticalGain, double duration)
         {
             List<double> cycles = new List<double>();
-            var start = initialOutput;
+            var response = initialOutput;
             var previousState = double.MinValue;
             var bPositive = true;
 
@@ -254,22 +254,22 @@ namespace IxroNix.Communication.PID
 
             while (currentTime <= duration)
             {
-                var feedback = 1.0 - start;
+                var feedback = 1.0 - response;
                 var output = criticalGain * feedback;
-                start = systemModel(output);
+                response = systemModel(output);
 
                 // ピーク検出で周期測定
-                if (bPositive && start < previousState)
+                if (bPositive && response < previousState)
                 {
                     cycles.Add(currentTime - _timeStep);
                     bPositive = false;
                 }
-                else if (!bPositive && start > previousState)
+                else if (!bPositive && response > previousState)
                 {
                     bPositive = true;
                 }
 
-                previousState = start;
+                previousState = response;
                 currentTime += _timeStep;
             }
 
