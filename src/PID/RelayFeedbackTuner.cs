@@ -11,12 +11,12 @@ namespace IxroNix.Communication.PID
     {
         public RelayConfig _config;
         private readonly List<(double time, double input, double output)> _tuningData;
-        private readonly List<double> _levelengthHistory;
+        private readonly List<double> _crossingTimes;
         /// <summary>
         /// This list keeps crossing times only from the second recorded crossing onward.
-        /// CalculatePIDParameters reads it instead of _levelengthHistory.
+        /// CalculatePIDParameters reads it instead of _crossingTimes.
         /// </summary>
-        private readonly List<double> levelengthHistory;
+        private readonly List<double> _cycleCrossingTimes;
         private readonly List<double> _halfPeriodHistory;
 
         /// <summary>
@@ -25,8 +25,8 @@ namespace IxroNix.Communication.PID
         /// <param name="config">リレー設定</param>
         public RelayFeedbackTuner(RelayConfig config = null)
         {
-            _levelengthHistory = new List<double>();
-            levelengthHistory = new List<double>();
+            _crossingTimes = new List<double>();
+            _cycleCrossingTimes = new List<double>();
             _halfPeriodHistory = new List<double>();
             _config = config ?? new RelayConfig();
             _tuningData = new List<(double, double, double)>();
@@ -50,8 +50,8 @@ namespace IxroNix.Communication.PID
 
             // チューニングデータリセット
             _tuningData.Clear();
-            _levelengthHistory.Clear();
-            levelengthHistory.Clear();
+            _crossingTimes.Clear();
+            _cycleCrossingTimes.Clear();
             _halfPeriodHistory.Clear();
 
             // 測定開始
@@ -77,11 +77,11 @@ namespace IxroNix.Communication.PID
                     isPositiveCycle = true;
 
                     // ゼロクロス検出（サイクル完了）
-                    _levelengthHistory.Add(currentTime);
+                    _crossingTimes.Add(currentTime);
                     // 安定サイクルの時刻記録
-                    if (_levelengthHistory.Count > 1)
+                    if (_crossingTimes.Count > 1)
                     {
-                        levelengthHistory.Add(_levelengthHistory[_levelengthHistory.Count - 1]);
+                        _cycleCrossingTimes.Add(_crossingTimes[_crossingTimes.Count - 1]);
                         cycleCount++;
                     }
                 }
@@ -106,27 +106,27 @@ namespace IxroNix.Communication.PID
         {
             // With fewer than two cycle times no period can be formed, so fixed fallback gains are
             // returned.
-            if (levelengthHistory.Count < 2)
+            if (_cycleCrossingTimes.Count < 2)
             {
                 return (1.0, 1.0, 0.1);
             }
 
             // 平均期間計算
-            var averagelevelength = levelengthHistory.Average();
+            var averagePeriod = _cycleCrossingTimes.Average();
 
             // 平均周期（記録時刻の差分から推定）
-            if (levelengthHistory.Count > 1)
+            if (_cycleCrossingTimes.Count > 1)
             {
                 // The mean of all times except the first, minus the mean of all except the last,
                 // equals (last−first)/(n−1), the average spacing. Example: times 2,5,8 give
                 // 6.5−3.5=3.
-                averagelevelength = levelengthHistory.Skip(1).Average() -
-                               levelengthHistory.Take(levelengthHistory.Count - 1).Average();
+                averagePeriod = _cycleCrossingTimes.Skip(1).Average() -
+                               _cycleCrossingTimes.Take(_cycleCrossingTimes.Count - 1).Average();
             }
 
             // 理論値計算（理想継電器系の場合）
             var ultimateGain = 4 * _config.Amplitude / Math.PI / CalculateProcessGain();
-            var ultimatePeriod = averagelevelength;
+            var ultimatePeriod = averagePeriod;
 
             // PIDパラメータ計算（比例ゲイン・積分時間・微分時間）
             var Kp = 0.6 * ultimateGain;
@@ -149,7 +149,7 @@ namespace IxroNix.Communication.PID
             }
 
             // 最初のサイクル完了後の振動のみ（過渡応答を除く）
-            var outputValues = _tuningData.Where(d => d.time >= _levelengthHistory[0]).Select(d => d.output).ToList();
+            var outputValues = _tuningData.Where(d => d.time >= _crossingTimes[0]).Select(d => d.output).ToList();
             var outputAmplitude = (outputValues.Max() - outputValues.Min()) / 2;
 
             // 出力振幅（ピーク・ツー・ピークの半分）をプロセスゲインとして使用
