@@ -1648,7 +1648,7 @@ namespace IxroNix.Communication.PulseValve
                                 {
                                     if (Value1.Contains(Value.ToString(538.ACII_Value())))
                                     {
-                                        CloseRamp = Convert.ToDouble(Value / 1000.0);
+                                        CloseRamp = Value / 1000.0;
                                         IsRun = true;
                                     }
                                     break;

@@ -72,7 +72,7 @@ namespace IxroNix.Communication.Weigh
         /// <param name="e"></param>
         private void port_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            ASCIIEncoding Asiiencoding = new ASCIIEncoding();
+            ASCIIEncoding asciiEncoding = new ASCIIEncoding();
             try
             {
                 // Waits 50 ms so the whole reply line can arrive before it is read; a reply of
@@ -83,7 +83,7 @@ namespace IxroNix.Communication.Weigh
                 {
                     byte[] ReceivedData = new byte[this.BytesToRead];
                     this.Read(ReceivedData, 0, ReceivedData.Length);
-                    string data = Asiiencoding.GetString(ReceivedData);
+                    string data = asciiEncoding.GetString(ReceivedData);
                     // Data without a line end is read and then dropped, and Weight keeps its
                     // previous value.
                     if (data.Contains("\r\n"))
