@@ -202,9 +202,9 @@ namespace IxroNix.Communication.Valve
                         if (this.IsOpen)
                         {
                             //全10
-                            Send_Byte[0] = 0x02;
+                            Send_Byte[0] = (byte)Send_Byte.Length;
                             // Two-byte frame: length 2, then the Reset code 0x01.
-                            Send_Byte[1] = 0x01;
+                            Send_Byte[1] = (byte)ProportionalValve.CommandCode.Reset;
                             // The reset reply is expected to be three bytes; the receive handler
                             // waits for at least this many.
                             Ack_Byte = new byte[3];
@@ -604,9 +604,9 @@ namespace IxroNix.Communication.Valve
         public System.IO.Ports.Parity Parity;
 
         /// <summary>
-        /// 消息队列处理
+        /// 串口波特率等参数设置
         /// </summary>
-        private void Message()
+        private void SyncPortSettings()
         {
 
             // The master may be shared, so its port settings are set back to this valve's values
@@ -650,7 +650,7 @@ namespace IxroNix.Communication.Valve
                 lock (Master.Lock)
                 if (Master.IsOpen)
                 {   // 串口波特率等参数设置
-                    this.Message();
+                    this.SyncPortSettings();
                     //设置  寄存器 地址 写入值
                     bool Result = Master.WriteSingleRegister(EPVID, 3, 1);
                     System.Threading.Thread.Sleep(1);
@@ -678,7 +678,7 @@ namespace IxroNix.Communication.Valve
                 lock (Master.Lock)
                 if (Master.IsOpen)
                 {   // 串口波特率等参数设置 | 如果串口被强制改变 也会重新初始化波特率
-                    this.Message();
+                    this.SyncPortSettings();
                     //设置  寄存器 地址 写入值
                     bool Result = Master.WriteSingleRegister(EPVID, 0, PressureValue);
                     System.Threading.Thread.Sleep(1);
@@ -704,7 +704,7 @@ namespace IxroNix.Communication.Valve
                 lock (Master.Lock)
                 if (Master.IsOpen)
                 {   // 串口波特率等参数设置 | 如果串口被强制改变 也会重新初始化波特率
-                    this.Message();
+                    this.SyncPortSettings();
                     //获取获取读取的内容
                     pressureValue = Master.ReadInputRegisters(EPVID, 0, 1)[0];
                     System.Threading.Thread.Sleep(1);

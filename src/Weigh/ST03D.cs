@@ -97,9 +97,9 @@ namespace IxroNix.Communication.Weigh
         public Parity Parity;
         #endregion
         /// <summary>
-        /// 消息队列处理
+        /// 串口波特率等参数设置
         /// </summary>
-        void Message()
+        void SyncPortSettings()
         {
             // Several devices share one Modbus master, so its port settings are compared and
             // replaced under the master's lock before each request, so that a request goes out

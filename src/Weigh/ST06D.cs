@@ -80,9 +80,9 @@ namespace IxroNix.Communication.Weigh
 
 
         /// <summary>
-        /// 消息队列处理
+        /// 串口波特率等参数设置
         /// </summary>
-        void Message()
+        void SyncPortSettings()
         {
             // The master may be shared with other drivers, so its port settings are set back to
             // this device's values under the master's lock before each request.
@@ -125,7 +125,7 @@ namespace IxroNix.Communication.Weigh
             // sharing the master cannot change the settings between them.
             lock (Master.Lock)
             if (Master.IsOpen) {   // 串口波特率等参数设置
-                Message();
+                SyncPortSettings();
                 //设置灵闪未置0 的相关通道
                 bool Result = Master.WriteSingleCoil(slaveStation, (ushort)(ST06D.CommandCode.PC1 + Index), true);
                 // Waits a short time after the write before the next request can go out on the
