@@ -39,7 +39,7 @@ public class A6_ABS
 		this.Parity = Parity;
 	}
 
-	private void ApplySerialSettings()
+	private void SyncPortSettings()
 	{
 		// Holding the port lock keeps a settings change from landing in the middle of another
 		// device's request and reply on the same shared master.

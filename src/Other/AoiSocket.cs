@@ -161,14 +161,12 @@ namespace IxroNix.Communication.Other
         {
             try
             {
-                string DirPath = DateTime.Now.Month.ToString("00");
-                DirPath += DateTime.Now.Day.ToString("00");
-                DirPath = FileName + "_ALog_" + DateTime.Now.Year.ToString() + DirPath + ".txt";
+                string logFile = DateTime.Now.Month.ToString("00");
+                logFile += DateTime.Now.Day.ToString("00");
+                logFile = FileName + "_ALog_" + DateTime.Now.Year.ToString() + logFile + ".txt";
 
 
-                string temp = "";
-                temp = Str + "\r\n";
-                File.AppendAllText(@"\Log\" + DirPath, temp);
+                File.AppendAllText(@"\Log\" + logFile, Str + "\r\n");
 
             }
             catch (Exception e)
@@ -196,14 +194,12 @@ namespace IxroNix.Communication.Other
         {
             try
             {
-                string DirPath = DateTime.Now.Month.ToString("00");
-                DirPath += DateTime.Now.Day.ToString("00");
-                DirPath = FileName + "_ALog_" + DateTime.Now.Year.ToString() + DirPath + ".txt";
+                string logFile = DateTime.Now.Month.ToString("00");
+                logFile += DateTime.Now.Day.ToString("00");
+                logFile = FileName + "_ALog_" + DateTime.Now.Year.ToString() + logFile + ".txt";
 
 
-                string temp = "";
-                temp = Str + "\r\n";
-                File.AppendAllText(@"\Log\" + DirPath, temp);
+                File.AppendAllText(@"\Log\" + logFile, Str + "\r\n");
 
             }
             catch (Exception e)
@@ -347,8 +343,7 @@ namespace IxroNix.Communication.Other
                 {
                     if (Server?.Client?.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
 
@@ -443,8 +438,7 @@ namespace IxroNix.Communication.Other
                     // caught below and reported as "ERR".
                     if (Server.Client.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
 
@@ -495,8 +489,7 @@ namespace IxroNix.Communication.Other
                     // request.
                     if (Server.Client.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
                     }
@@ -539,8 +532,7 @@ namespace IxroNix.Communication.Other
                 {
                     if (Server.Client.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
                     }
@@ -551,7 +543,7 @@ namespace IxroNix.Communication.Other
 
                     Thread.Sleep(5);
 
-                    Server.Client.Send(bytes); ;
+                    Server.Client.Send(bytes);
 
                     // The heartbeat request is also kept in memory only, matching how its OK reply
                     // is handled.
@@ -591,8 +583,7 @@ namespace IxroNix.Communication.Other
                 {
                     if (Server.Client.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
                     }
@@ -637,8 +628,7 @@ namespace IxroNix.Communication.Other
                 {
                     if (Server.Client.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
 
@@ -686,8 +676,7 @@ namespace IxroNix.Communication.Other
                 {
                     if (Server.Client.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
                     }
@@ -698,7 +687,7 @@ namespace IxroNix.Communication.Other
 
                     Thread.Sleep(5);
 
-                    Server.Client.Send(bytes); ;
+                    Server.Client.Send(bytes);
 
                     AddLog_2(DateTime.Now.TimeOfDay.ToString() + "---> " + Msg);
                     // Waits an extra 10 ms after sending before polling for the reply.
@@ -731,8 +720,7 @@ namespace IxroNix.Communication.Other
                 {
                     if (Server.Client.Available > 0)
                     {
-                        byte[] readByte = null;
-                        readByte = new byte[Server.Client.Available];
+                        byte[] readByte = new byte[Server.Client.Available];
 
                         Server.Client.Receive(readByte);
 
