@@ -427,7 +427,7 @@ namespace IxroNix.Communication.DisController
         }
         public bool GR()
         {
-            if (Send(string.Format("GR")) == true) {
+            if (Send("GR") == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
             }
@@ -436,7 +436,7 @@ namespace IxroNix.Communication.DisController
         }
         public bool CD()
         {
-            if (Send(string.Format("CD")) == true) {
+            if (Send("CD") == true) {
                 Write(new byte[] { 0x04 }, 0, 1);
                 return true;
             }
